@@ -50,17 +50,19 @@ namespace Uvijek
                 kolone.Columns.Add("drugakolona", typeof(String));
 
                 kolone.Columns.Add("provjeri", typeof(Boolean)); //da/ne postoji ili se mora dodati prilikom svakog pokretanja programa funkcija provjeri(string baza)
+                kolone.Columns.Add("praznodozvoljeno", typeof(Boolean));
+                kolone.Columns.Add("specijalnaTablicaKljuca", typeof(String));
 
                 schema = sch;
                 nazivTablice = naziv;
             }
 
             //ubaci kolone u strukturu baze
-            public void dodajKolonu(String naziv, String tip, String def, String uvj = "", String nazivuvj = "", String drugatablica = "", String drugakolona ="", Boolean provj = false)
+            public void dodajKolonu(String naziv, String tip, String def = "", String uvj = "", String nazivuvj = "", String drugatablica = "", String drugakolona ="", Boolean provj = false, Boolean praznodozvoljeno = false, String pocetnavrijednost = "", String specijalnaTablicaKljuca = "")
             {
-                //def default vrijednost npr default 'da'
+                //def default vrijednost npr default 'da', pocetnavrijednost je isto to za kolone bez def
 
-                kolone.Rows.Add(new object[] { naziv, tip, def, uvj, nazivuvj, drugatablica, drugakolona, provj });  
+                kolone.Rows.Add(new object[] { naziv, tip, def == "" ? pocetnavrijednost : def, uvj, nazivuvj, drugatablica, drugakolona, provj, praznodozvoljeno, specijalnaTablicaKljuca });  
 
         }
 
@@ -98,7 +100,9 @@ namespace Uvijek
             String upit = " CREATE TABLE " + schema + "." + nazivTablice + " (";
             foreach (DataRow r in kolone.Rows)
             {
-                upit += " " + r["kolona"].ToString() + " " + r["tip"].ToString() + " ";
+                upit += " " + r["kolona"].ToString() + " " + r["tip"].ToString() + " " + r["specijalnaTablicaKljuca"].ToString() + " ";
+                if (!(bool)r["praznodozvoljeno"] && r["uvjet"].ToString().Trim() != "pk")
+                    upit += " NOT NULL ";
 
                 if (r["def"].ToString() != "")
                 {

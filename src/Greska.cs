@@ -12,7 +12,7 @@ namespace Uvijek
         /// name, each non-blank part, then a 100-character separator. The optional message box
         /// appears only after the file is written.
         /// </summary>
-        public static void spremigresku(string poruka, bool prikaziPoruku,string eeGreska="",string opis="")
+        public static void spremigresku(string poruka, bool prikaziPoruku = true,string eeGreska="",string opis="")
         {
             if (!Directory.Exists("\\eureka"))
                 Directory.CreateDirectory("\\eureka");

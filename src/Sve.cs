@@ -16,7 +16,7 @@ using System.Xml.Serialization;
 
 namespace Uvijek
 {
-    public class AppUtilities
+    public static class AppUtilities
     {
         public static string XmlUString(object xml)
         {
@@ -62,7 +62,7 @@ namespace Uvijek
             if (vrijednost != null && vrijednost.ToString() != "") return (int)vrijednost;
             return 0;
         }
-        public static bool Prazno(object vrijednost)
+        public static bool Prazno(this object vrijednost)
         {
             if (vrijednost != null && vrijednost.ToString() != "") return false;
             return true;
