@@ -409,7 +409,7 @@ namespace Uvijek
                     if (r["schema_name"].ToString().ToLower().StartsWith("trgovina"))
                     {
                         String opis = vratiOpisSheme(baza, r["schema_name"].ToString());
-                        shemeTrgovina.Rows.Add(new object[] { r["schema_name"].ToString(), opis });
+                        shemeTrgovina.Rows.Add(new object[] { opis, r["schema_name"].ToString() });
 
                     }
                 }

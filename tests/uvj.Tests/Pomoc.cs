@@ -15,6 +15,7 @@ namespace uvj.Tests
         public static void Postavke(bool poKorisniku = false)
         {
             Directory.CreateDirectory(AppUtilities.dirhome() + "eureka");
+            File.Delete(AppUtilities.dirhome() + "eureka" + AppUtilities.dir() + "postavke.xml");
             PostavkeBaze.spremiPostavkeXml("127.0.0.1", "5432", "postgres", "changeme", "trgovina", "", "", "", "", "", poKorisniku, true, "", "");
             Baze.IMEBAZE = null;
             Baze.IMESHEME = null;
@@ -32,20 +33,27 @@ namespace uvj.Tests
 
         public static string Veza(string baza) => Uvijek.Postavke.UcitajConnectionString(baza);
 
-        // Runs radnja on the first visible form of type T once its modal loop is running.
-        public static void UDijalogu<T>(Action<T> radnja) where T : Form
+        // Runs radnja on the newest visible form of type T once its modal loop is running.
+        public static void UDijalogu<T>(Action<T> radnja, Func<T, bool> uvjet = null) where T : Form
         {
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                T forma = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T forma = Application.OpenForms.OfType<T>().LastOrDefault(f => f.Visible && (uvjet == null || uvjet(f)));
                 if (forma == null) return;
                 timer.Stop();
                 timer.Dispose();
-                radnja(forma);
+                forma.BeginInvoke(new Action(() => radnja(forma)));
             };
             timer.Start();
         }
+
+        // Answers the next message box with its first button, then runs radnja.
+        public static void UPoruci(Action radnja) => UDijalogu<Form>(f =>
+        {
+            f.Controls.OfType<Button>().First().PerformClick();
+            radnja();
+        }, f => f.GetType().Name == "MessageBoxForm");
 
         public static C Kontrola<C>(Control forma, string ime) where C : Control => (C)forma.Controls.Find(ime, true)[0];
     }
