@@ -74,6 +74,8 @@ namespace uvj.Tests
             Baze.IMESHEME = "trgovina_3";
             forma.Show();
             Pomoc.Kontrola<Button>(forma, "btnPostaviTrenutno").PerformClick();
+            Assert.Equal("postgres", Pomoc.Kontrola<TextBox>(forma, "tbPutanjaDoBaze").Text);
+            Assert.Equal("trgovina_3", Pomoc.Kontrola<TextBox>(forma, "tbShema").Text);
             Pomoc.Kontrola<TextBox>(forma, "tbMapaBaza").Text = "/var/lib/postgresql";
             Pomoc.Kontrola<TextBox>(forma, "tbMaxLocks").Text = "128";
             bool poruka = false;
@@ -81,7 +83,6 @@ namespace uvj.Tests
             Pomoc.Kontrola<Button>(forma, "btnSpremiOpce").PerformClick();
             Assert.True(poruka);
             Assert.False(forma.Visible);
-            Assert.Equal("postgres", Pomoc.Kontrola<TextBox>(forma, "tbPutanjaDoBaze").Text);
             Assert.Equal("/var/lib/postgresql", XElement.Load(Postavke.imeOpcePostavke()).Element("ConnectionString").Element("mapabaza").Value);
             string postgres = Postavke.UcitajConnectionString(null, null, "postgres");
             Assert.Equal("128", Baze.npgsqlScalar("SELECT setting FROM pg_file_settings WHERE name='max_locks_per_transaction'", postgres));
