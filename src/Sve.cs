@@ -422,9 +422,9 @@ namespace Uvijek
             // The first two characters are hours; a single character gives 0 hours.
             if (str.Length > 1) sat = Tekst.stringUDecimal(str.Substring(0, 2));
             // The dot matches any separator, so "08:30", "08.30" and "08,30" all add minutes; 30
-            // minutes become 50, so "08:30" gives 8.5.
+            // minutes become 0.5, so "08:30" gives 8.5.
             if (Regex.IsMatch(str, @"^\d{2}.\d{2}$"))
-                sat += (Tekst.stringUDecimal(str.Substring(3, 2)) * 100) / 60;
+                sat += Tekst.stringUDecimal(str.Substring(3, 2)) / 60;
 
             return sat;
         }
