@@ -463,8 +463,8 @@ namespace Uvijek
                 if (stringZaPrintanje1[b].bold) fstil = fstil | XFontStyle.Bold;
                 printFont = new XFont(pfont, xsize, fstil, pdfFontOptions);
 
-                if ((printFont.GetHeight(gfx)) > visina)
-                    visina = printFont.GetHeight(gfx);
+                if ((printFont.GetHeight()) > visina)
+                    visina = printFont.GetHeight();
 
                 if (stringZaPrintanje1[b].uDrugiRed)
                     {
@@ -474,10 +474,10 @@ namespace Uvijek
                     // rounded up, plus the number of '\n'-separated parts. For example, 250 pt of
                     // text in a 100 pt cell with no newline gives 3 + 1 = 4.
                     int count = (int)(Math.Ceiling(gfx.MeasureString(stringZaPrintanje1[b].tekst + ".", printFont).Width / xrectt.Width)) + stringZaPrintanje1[b].tekst.Split(new char[] { '\n' }).Length;
-                    xrectt.Height = printFont.GetHeight(gfx) * count;
+                    xrectt.Height = printFont.GetHeight() * count;
                     // Only the lines beyond the first two are added as extra height, because
                     // visinu already covers one line and the rounded-up count over-counts by one.
-                    double anww = printFont.GetHeight(gfx) * (count - 2);
+                    double anww = printFont.GetHeight() * (count - 2);
                     if (count > 2) anww += 2;
                     if (anww > max) max = anww;
                     format.Alignment = XStringAlignment.Near;
@@ -625,10 +625,10 @@ namespace Uvijek
                         printFont = new XFont(pfont, 10, XFontStyle.Regular, pdfFontOptions);
                         XTextFormatter temp = new XTextFormatter(gfx);
                         int count = (int)(Math.Ceiling(gfx.MeasureString(zaglavlje[0][a].tekst, printFont).Width / xrectt.Width)) + zaglavlje[0][a].tekst.Split(new char[] { '\n' }).Length;
-                        xrectt.Height = printFont.GetHeight(gfx) * count;
+                        xrectt.Height = printFont.GetHeight() * count;
                         // max grows by count minus 1 lines, because the caller already adds one
                         // line after the heading.
-                        if ((count * printFont.GetHeight(gfx)) > max) max = ((count - 1) * printFont.GetHeight(gfx));
+                        if ((count * printFont.GetHeight()) > max) max = ((count - 1) * printFont.GetHeight());
                         format.Alignment = XStringAlignment.Near;
                         temp.DrawString(zaglavlje[0][a].tekst, printFont, Brushes.Black, xrectt, format);
                         }
@@ -679,18 +679,18 @@ namespace Uvijek
             // printer graphics. The difference, format1, is added to each row so spacing matches
             // the PDF.
             if (AppUtilities.Mono() & !PrintajPDF)
-                format1=printFont.GetHeight(XGraphics.FromPdfPage(po.pagePDF))-printFont.GetHeight(gfx);
+                format1=printFont.GetHeight()-printFont.GetHeight();
 
             // This is the page height expressed in text lines at the base font. For example, 842
             // pt divided by an 11 pt line height gives about 76 lines. The header variants below
             // subtract the lines their headers take.
-            brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight(gfx) + format1);
+            brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight() + format1);
             if (po.zaglavljeRacun)
             {
-                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight(gfx)+format1) - 12;
+                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+format1) - 12;
                 yPos = 115;
                 format.Alignment = XStringAlignment.Center;
-                ispisiZaglavljeDokumenta(gfx, po.pagePDF, po.lijevaMargina, po.gornjaMargina, printFont, po.pdfFontOptions, printFont.GetHeight(gfx), printFont.Size * 8, false, false);
+                ispisiZaglavljeDokumenta(gfx, po.pagePDF, po.lijevaMargina, po.gornjaMargina, printFont, po.pdfFontOptions, printFont.GetHeight(), printFont.Size * 8, false, false);
 
                 // The page number is placed at a fixed x of 700 pt on the invoice header and 500
                 // pt on the document header.
@@ -700,13 +700,13 @@ namespace Uvijek
             else if (po.zaglavljeDokumenta)
                 {
                 // Nine lines are held back for the two-line page header and its spacing.
-                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight(gfx)+format1) - 7-2; //7 redaka prazno za po.zaglavlje = zaglavljeStranice()
+                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+format1) - 7-2; //7 redaka prazno za po.zaglavlje = zaglavljeStranice()
                 printFont = new XFont(po.font, 11, XFontStyle.Bold, po.pdfFontOptions);
                 format.Alignment = XStringAlignment.Near;
                 // zaglavljeStranice returns two lines split by '\n'. The first is the company
                 // data; the second is the schema description between >> <<.
                 gfx.DrawString(" " + Tekst.vratiDioStringa(zaglavljeStranice(),"","\n"), printFont, XBrushes.Black, po.lijevaMargina, 20, new XStringFormat());
-                    gfx.DrawString(" " + Tekst.vratiDioStringa(zaglavljeStranice(), "\n",""), printFont, XBrushes.Black, po.lijevaMargina, 20+printFont.GetHeight(gfx), new XStringFormat());
+                    gfx.DrawString(" " + Tekst.vratiDioStringa(zaglavljeStranice(), "\n",""), printFont, XBrushes.Black, po.lijevaMargina, 20+printFont.GetHeight(), new XStringFormat());
                 gfx.DrawString(" Stranica " + po.brojStranice.ToString(), printFont, XBrushes.Black, 500, 20, new XStringFormat());
 
                 yPos = 65;
@@ -723,13 +723,13 @@ namespace Uvijek
             temp.DrawString(po.naslov, printFont, XBrushes.Black, xrectt, format);
             // count is added in points, not lines, so a multi-line title moves yPos down only by
             // one line height plus a few points.
-            yPos += printFont.GetHeight(gfx)+count-1;
+            yPos += printFont.GetHeight()+count-1;
 
             if (po.naslovDodatni!=null)
                 {
                 
                 printFont = new XFont(po.font, po.velicinaFonta, XFontStyle.Bold, po.pdfFontOptions);
-                yPos += printFont.GetHeight(gfx) * 2;
+                yPos += printFont.GetHeight() * 2;
 
                 xrectt = new XRect(po.lijevaMargina, yPos, (float)((double)po.pagePDF.Width - po.lijevaMargina * 2 - po.lijevaMargina), gfx.MeasureString("", printFont).Height);
                 format.Alignment = XStringAlignment.Near;
@@ -738,12 +738,12 @@ namespace Uvijek
                 
             if (po.zaglavlje.Length != 0)
                 {
-                yPos += printFont.GetHeight(gfx) * 2;
+                yPos += printFont.GetHeight() * 2;
                 yPos += ispisiZaglavlje(gfx, po.pagePDF, po.lijevaMargina, printFont, po.pdfFontOptions, po.zaglavlje, yPos, 1);
-                yPos += printFont.GetHeight(gfx);
+                yPos += printFont.GetHeight();
 
                 gfx.DrawLine(Pens.Gray, po.lijevaMargina, yPos+2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos+2);
-                yPos += printFont.GetHeight(gfx);
+                yPos += printFont.GetHeight();
 
                 }
 
@@ -754,7 +754,7 @@ namespace Uvijek
             // reserve holds the continuation line and the text that follows the table. If yPos
             // already starts below this limit, no row is drawn on the page, and the page count
             // still goes up.
-            while (yPos < po.pagePDF.Height - printFont.GetHeight(gfx) * 6 & po.redniBroj < po.stringZaPrintanje1.GetLength(0))
+            while (yPos < po.pagePDF.Height - printFont.GetHeight() * 6 & po.redniBroj < po.stringZaPrintanje1.GetLength(0))
             {
                 tekst = po.stringZaPrintanje1[po.redniBroj][0].tekst;
                 // A row whose first cell is "♀" acts as a forced page break. It is skipped, the
@@ -775,9 +775,9 @@ namespace Uvijek
                 // characters is still printed as text.
                 switch (tekst.Substring(0,Math.Min(4,tekst.Length))) {
                     case "----":
-                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight(gfx) / 2;
+                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight() / 2;
                         else {
-                            yPos += printFont.GetHeight(gfx) / 3 * 2;
+                            yPos += printFont.GetHeight() / 3 * 2;
                             if (!PrintajPDF) yPos += 2.3;
                             }
                         if (Postavke.vratiPostavku("opci", "crteuproredu").ToLower() =="true") gfx.DrawLine(Pens.Gray, po.lijevaMargina, yPos-2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos - 2);
@@ -787,20 +787,20 @@ namespace Uvijek
                         visinatrenutno += (decimal)0.75;
                         break; // do not fall through
                     case "====":
-                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight(gfx) / 2;
+                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight() / 2;
                         else
                             {
-                            yPos += printFont.GetHeight(gfx) / 3 * 2;
+                            yPos += printFont.GetHeight() / 3 * 2;
                             if (!PrintajPDF) yPos += 2.3;
                             }
                         if (Postavke.vratiPostavku("opci", "crteuproredu").ToLower() == "true") gfx.DrawLine(Pens.Black, po.lijevaMargina, yPos-2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos - 2);
                         visinatrenutno += (decimal)0.75;
                         break; // do not fall through
                     case "....":
-                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight(gfx) / 2;
+                        if (!AppUtilities.Mono()) yPos += printFont.GetHeight() / 2;
                         else
                             {
-                            yPos += printFont.GetHeight(gfx) / 3 * 2;
+                            yPos += printFont.GetHeight() / 3 * 2;
                             if (!PrintajPDF) yPos += 2.3;
                             }
                         if (Postavke.vratiPostavku("opci", "crteuproredu").ToLower() == "true") gfx.DrawLine(Pens.LightGray, po.lijevaMargina, yPos-2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos - 2);
@@ -822,7 +822,7 @@ namespace Uvijek
                         yPos = ispisiRed(gfx, po.pagePDF, printFont, po.pdfFontOptions, po.lijevaMargina, po.stringZaPrintanje1[po.redniBroj], yPos)+format1;
                         // Wrapped rows advance by several lines. For example, a row 3 line heights
                         // tall adds 3 to visinatrenutno, not 1.
-                        visinatrenutno += (decimal)((yPos-oyposun) / printFont.GetHeight(gfx));
+                        visinatrenutno += (decimal)((yPos-oyposun) / printFont.GetHeight());
                         break; // do not fall through
                 }
                 po.redniBroj++;
@@ -833,7 +833,7 @@ namespace Uvijek
             if (po.redniBroj >= po.stringZaPrintanje1.GetLength(0) & po.tekstposlije != null)
             {
                 int duljinaposlije = po.tekstposlije.GetLength(0);
-                yPos += printFont.GetHeight(gfx);
+                yPos += printFont.GetHeight();
                 printFont = new XFont(po.font, 11, XFontStyle.Regular, po.pdfFontOptions);
 
                 po.hasMorePages = false;
@@ -872,9 +872,9 @@ namespace Uvijek
                 if (((tekst != null) && (po.redniBroj < po.stringZaPrintanje1.GetLength(0) - 1)) || (po.hasMorePages))
                 {
                     printFont = new XFont(po.font, po.velicinaFonta, XFontStyle.Bold, po.pdfFontOptions);
-                    yPos += printFont.GetHeight(gfx) * 2;
+                    yPos += printFont.GetHeight() * 2;
                     gfx.DrawLine(Pens.Gray, po.lijevaMargina, yPos, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos);
-                    yPos += printFont.GetHeight(gfx);
+                    yPos += printFont.GetHeight();
                     gfx.DrawString("Nastavak na slijedećoj stranici ...".PadLeft(90), printFont, Brushes.Black, po.lijevaMargina, yPos, new XStringFormat());
                     po.hasMorePages = true;
                     po.brojStranice++;
@@ -962,7 +962,9 @@ namespace Uvijek
                         try
                             {
                             po.documentPDF.Save(datoteka);
-                            Process.Start(datoteka);
+                            // Mono ne otvara dokument sam (javlja "Access denied"), pa ga predaje xdg-open
+                            if (AppUtilities.Mono()) Process.Start("xdg-open", "\"" + datoteka + "\"");
+                            else Process.Start(datoteka);
 
                             }
                         catch (Exception ex)
