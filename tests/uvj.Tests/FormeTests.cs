@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Data;
 using System.Globalization;
 using System.Linq;
@@ -71,6 +72,22 @@ namespace uvj.Tests
             Pomoc.Kontrola<Button>(dijalog, "btnOdustani").PerformClick();
             Assert.Equal(DialogResult.Abort, dijalog.DialogResult);
             Assert.False(dijalog.Visible);
+
+            // the install button starts the installer chosen and waits for it to end
+            string instalacija = System.IO.Path.GetTempPath() + "uvj-instalacija.sh", gotovo = instalacija + ".gotovo";
+            System.IO.File.WriteAllText(instalacija, "#!/bin/sh\nsleep 1\ntouch " + gotovo + "\n");
+            System.IO.File.Delete(gotovo);
+            Process.Start("chmod", "+x " + instalacija).WaitForExit();
+            BAZA.InstalirajPostgresql();
+            dijalog = Application.OpenForms.OfType<PrinterSelection.InstalirajPostgresql>().Single();
+            Pomoc.UDijalogu<Form>(f =>
+            {
+                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = instalacija;
+                f.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            }, f => f.GetType().Name == "DialogForm");
+            Pomoc.Kontrola<Button>(dijalog, "btnInstaliraj").PerformClick();
+            Assert.True(System.IO.File.Exists(gotovo));
+            Assert.Equal(DialogResult.OK, dijalog.DialogResult);
         }
 
         [Fact]
