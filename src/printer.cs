@@ -675,9 +675,9 @@ namespace Uvijek
             double yPos = 2;
             double format1 = 0;
 
-            // On Mono printer output the line height is measured both on a PDF page and on the
-            // printer graphics. The difference, format1, is added to each row so spacing matches
-            // the PDF.
+            // On Mono printer output the difference of the line height on a PDF page and on the
+            // printer graphics, format1, is added to each row so spacing matches the PDF. PDFsharp 6
+            // measures a font's height apart from any graphics, so the difference is 0.
             if (AppUtilities.Mono() & !PrintajPDF)
                 format1=printFont.GetHeight()-printFont.GetHeight();
 
