@@ -31,30 +31,32 @@ namespace Uvijek
 
         public static bool vratiPostavkuUserName()
         {
-            return procitaj(mapa() + "postavke.xml", "ConnectionString", "username").ToLower() == "true";
+            return procitaj(ucitajSekciju(mapa() + "postavke.xml", "ConnectionString"), "username").ToLower() == "true";
         }
 
-        // vrati element root/sekcija/naziv iz xml datoteke, "" ako ga nema
-        private static string procitaj(string datoteka, string sekcija, string naziv)
+        // vrati sekciju root/naziv iz xml datoteke, null ako je nema
+        private static XElement ucitajSekciju(string datoteka, string naziv)
         {
             try
             {
-                if (!File.Exists(datoteka))
-                    return "";
-                XElement element = XElement.Load(datoteka).Element(sekcija)?.Element(naziv);
-                return element == null ? "" : element.Value;
+                return File.Exists(datoteka) ? XElement.Load(datoteka).Element(naziv) : null;
             }
             catch (Exception e)
             {
                 Greska.spremigresku("Postavke: " + datoteka, false, e.ToString());
-                return "";
+                return null;
             }
+        }
+
+        private static string procitaj(XElement sekcija, string naziv)
+        {
+            return sekcija?.Element(naziv)?.Value ?? "";
         }
 
         public static string vratiPostavku(string sekcija, string naziv, string shema = "")
         {
             if (sekcija == "ConnectionString")
-                return procitaj(imeOpcePostavke(), sekcija, naziv);
+                return procitaj(ucitajSekciju(imeOpcePostavke(), sekcija), naziv);
             try
             {
                 using (NpgsqlConnection con = new NpgsqlConnection(UcitajConnectionString()))
@@ -75,21 +77,22 @@ namespace Uvijek
 
         public static string vratiPostavkuLokalno(string naziv)
         {
-            return procitaj(imeOpcePostavke(), "Opci", naziv);
+            return procitaj(ucitajSekciju(imeOpcePostavke(), "Opci"), naziv);
         }
 
         public static string UcitajConnectionString(string baza = null, string server = null, string imeBaze = null)
         {
+            XElement postavke = ucitajSekciju(imeOpcePostavke(), "ConnectionString");
             if (Baze.SERVER == "")
-                Baze.SERVER = vratiPostavku("ConnectionString", "server");
+                Baze.SERVER = procitaj(postavke, "server");
             if (Baze.SIFRA == "")
-                Baze.SIFRA = vratiPostavku("ConnectionString", "password");
-            if (AppUtilities.Prazno(server))
-                server = vratiPostavku("ConnectionString", "server");
-            if (AppUtilities.Prazno(imeBaze))
-                imeBaze = !AppUtilities.Prazno(baza) ? baza : !AppUtilities.Prazno(Baze.IMEBAZE) ? Baze.IMEBAZE : "postgres";
-            return "Server=" + server + ";Port=" + vratiPostavku("ConnectionString", "port") + ";User Id=" + vratiPostavku("ConnectionString", "userid") +
-                ";Password=" + vratiPostavku("ConnectionString", "password") + ";Database=" + imeBaze + ";";
+                Baze.SIFRA = procitaj(postavke, "password");
+            if (server.Prazno())
+                server = procitaj(postavke, "server");
+            if (imeBaze.Prazno())
+                imeBaze = !baza.Prazno() ? baza : !Baze.IMEBAZE.Prazno() ? Baze.IMEBAZE : "postgres";
+            return "Server=" + server + ";Port=" + procitaj(postavke, "port") + ";User Id=" + procitaj(postavke, "userid") +
+                ";Password=" + procitaj(postavke, "password") + ";Database=" + imeBaze + ";";
         }
 
         public static string sifriraj(string tekst)
