@@ -103,8 +103,11 @@ namespace uvj.Tests
                 novi = Directory.GetFiles(mapa).Except(prije).ToArray();
             }
             Assert.Single(novi);
-            Thread.Sleep(1000);
-            Assert.Equal(stranica, Stranica(novi[0]));
+            // cups-pdf may still be writing the file
+            int ispisano = 0;
+            for (int i = 0; i < 20 && ispisano != stranica; i++, Thread.Sleep(500))
+                ispisano = Pokreni("pdfinfo", "\"" + novi[0] + "\"").Contains("Pages:") ? Stranica(novi[0]) : 0;
+            Assert.Equal(stranica, ispisano);
         }
 
         [Fact]
