@@ -1096,7 +1096,7 @@ namespace Uvijek
             // Parsing uses the current culture; text that does not parse is cleared with a beep
             // and focus is requested again.
             if (DateTime.TryParse(this.Text, out res))
-                this.Text = res.ToShortDateString();
+                this.Text = res.ToString("dd.MM.yyyy");
             else
               if (Text != "  ,  ,")
             {

@@ -963,7 +963,7 @@ namespace Uvijek
                             {
                             po.documentPDF.Save(datoteka);
                             // Mono ne otvara dokument sam (javlja "Access denied"), pa ga predaje xdg-open
-                            if (AppUtilities.Mono()) Process.Start("xdg-open", "\"" + datoteka + "\"");
+                            if (AppUtilities.Mono()) Process.Start("xdg-open", "\"" + datoteka.Replace('\\', '/') + "\"");
                             else Process.Start(datoteka);
 
                             }

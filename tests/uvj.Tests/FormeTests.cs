@@ -159,6 +159,10 @@ namespace uvj.Tests
                 datum.Izlaz();
                 Assert.Equal(DateTime.MinValue, datum.Date);
                 Assert.Equal("", datum.Text.Replace(",", "").Trim());
+                datum.Text = "01022026";
+                datum.Izlaz();
+                Assert.Equal("01,02,2026", datum.Text);
+                Assert.Equal(new DateTime(2026, 2, 1), datum.Date);
 
                 var ampersand = new KeyPressEventArgs('&');
                 tekst.Tipka(ampersand);

@@ -44,8 +44,15 @@ namespace uvj.Tests
             PrintajPDF = true;
             PrintDialog = false;
             File.Delete(Pdf("Izvjestaj-robe"));
+            string mapa = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "uvj-xdg")).FullName, otvoreno = Path.Combine(mapa, "otvoreno");
+            File.Delete(otvoreno);
+            File.WriteAllText(Path.Combine(mapa, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + otvoreno + "\n");
+            Pokreni("chmod", "+x " + Path.Combine(mapa, "xdg-open"));
+            Environment.SetEnvironmentVariable("PATH", mapa + ":" + Environment.GetEnvironmentVariable("PATH"));
             posaljiTablicuNaIspis(Robe(150), "Izvjestaj robe", new[] { "iznos" }, new[] { "iznos" });
             Assert.True(File.Exists(Pdf("Izvjestaj-robe")));
+            for (int i = 0; i < 50 && !File.Exists(otvoreno); i++) Thread.Sleep(100);
+            Assert.Equal(Pdf("Izvjestaj-robe"), File.ReadAllText(otvoreno).Trim());
             string tekst = Pokreni("pdftotext", "-layout \"" + Pdf("Izvjestaj-robe") + "\" -");
             string[] stranice = tekst.Split('\f').Where(s => s.Trim() != "").ToArray();
             Assert.True(stranice.Length > 1);
