@@ -1,6 +1,7 @@
 using System.Data;
 using System.Resources;
 using System.Reflection;
+using System.Linq;
 using System;
 using System.Windows.Forms;
 using Npgsql;
@@ -108,10 +109,10 @@ namespace Uvijek
                 // adresar.mjesto.
                 mjesto().provjeri();
 
-                // A table with fewer than 100 rows is treated as unseeded. The whole file is then
-                // inserted again without removing the rows already there, so 50 existing rows stay
-                // and the file's rows are added after them.
-                if (Baze.VratiTablicu("SELECT * FROM adresar.mjesto").Rows.Count < 100)
+                // A table with fewer than 100 rows is treated as unseeded. The file's places that are
+                // not there yet, by name and postal code, are then added to the rows already there.
+                System.Data.DataTable postojeca = Baze.VratiTablicu("SELECT * FROM adresar.mjesto");
+                if (postojeca.Rows.Count < 100)
                 {
                     Assembly asm = Assembly.GetExecutingAssembly();
                     // The embedded file's columns are read by position: naziv, postanskibroj,
@@ -124,6 +125,7 @@ namespace Uvijek
                         cm.Open();
                         foreach (System.Data.DataRow red in csv.Rows)
                         {
+                            if (postojeca.Rows.Cast<System.Data.DataRow>().Any(m => m["naziv"].ToString() == red[0].ToString() && m["postanskibroj"].ToString() == red[1].ToString())) continue;
                             // The definition is rebuilt and a new command made for every row. The
                             // parameter names must match the ones kreirajCmdInsert produces.
                             NpgsqlCommand cmd = new NpgsqlCommand(mjesto().kreirajCmdInsert(), cm);
@@ -206,9 +208,8 @@ namespace Uvijek
         {
             if (!AppUtilities.Mono())
             {
-                // The dialog opens when either the 32-bit or the 64-bit install is missing, so a
-                // machine with only one of them still gets the prompt.
-                if (!global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x86) || !global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x64))
+                // The dialog opens only when neither the 32-bit nor the 64-bit install is found.
+                if (!global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x86) && !global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x64))
                 {
                     PrinterSelection.InstalirajPostgresql pp = new PrinterSelection.InstalirajPostgresql();
                     pp.ShowDialog();
@@ -221,11 +222,12 @@ namespace Uvijek
         }
         public static bool InstalirajPostgresql()
         {
-            // Show does not wait for the form to close, so DialogResult is read right after it
-            // opens.
-            PrinterSelection.InstalirajPostgresql pp = new PrinterSelection.InstalirajPostgresql();
-            pp.Show();
-            if (pp.DialogResult == DialogResult.Abort) return false;
+            // ShowDialog waits for the form to close, so DialogResult is the user's choice.
+            using (PrinterSelection.InstalirajPostgresql pp = new PrinterSelection.InstalirajPostgresql())
+            {
+                pp.ShowDialog();
+                if (pp.DialogResult == DialogResult.Abort) return false;
+            }
             return true;
         }
     }

@@ -371,17 +371,19 @@ namespace Uvijek
         //birajBazu
         public static Boolean birajBazu(string koja)
         {
-            IzaberiBazu izaberiBazu = new IzaberiBazu(koja);
-            izaberiBazu.ShowDialog();
-            if (izaberiBazu.imebaze == null || izaberiBazu.DialogResult != DialogResult.Yes)
-                return false;
-            else
+            using (IzaberiBazu izaberiBazu = new IzaberiBazu(koja))
             {
-                IMEBAZE = izaberiBazu.imebaze.Trim();
-                OPISBAZE = izaberiBazu.opisbaze.Trim();
-                IMESHEME = izaberiBazu.imesheme.Trim();
-                OPISSHEME = izaberiBazu.opissheme.Trim();
-                return true;
+                izaberiBazu.ShowDialog();
+                if (izaberiBazu.imebaze == null || izaberiBazu.DialogResult != DialogResult.Yes)
+                    return false;
+                else
+                {
+                    IMEBAZE = izaberiBazu.imebaze.Trim();
+                    OPISBAZE = izaberiBazu.opisbaze.Trim();
+                    IMESHEME = izaberiBazu.imesheme.Trim();
+                    OPISSHEME = izaberiBazu.opissheme.Trim();
+                    return true;
+                }
             }
         }
 
@@ -471,7 +473,7 @@ namespace Uvijek
         //makni kolone koje pocinju sa __, a pospremljene su desno
         public static DataGridView MakniKolone(DataGridView dgv)
         {
-            foreach (DataGridViewTextBoxColumn dgvc in dgv.Columns)
+            foreach (DataGridViewColumn dgvc in dgv.Columns)
             {
                 if (dgvc.HeaderText.StartsWith("__"))
                     dgv.Columns[dgvc.Index].Visible = false;
@@ -555,7 +557,9 @@ namespace Uvijek
             string _conString = Postavke.UcitajConnectionString(baza);
             Boolean exist = false;
 
-            exist = (Boolean)npgsqlScalar(" SELECT exists (SELECT true FROM information_schema.schemata WHERE schema_name= '" + navodnici(shema) + "')", _conString, pooling,null,true);
+            // A failed query is reported by npgsqlScalar and gives "", which counts as false here
+            // and in postojiBaza and postojiTablica.
+            exist = npgsqlScalar(" SELECT exists (SELECT true FROM information_schema.schemata WHERE schema_name= '" + navodnici(shema) + "')", _conString, pooling,null,true) is true;
 
             return exist;
         }
@@ -567,7 +571,7 @@ namespace Uvijek
             string _conString = Postavke.UcitajConnectionString(IMEBAZE);
             Boolean exist = false;
 
-            exist = (Boolean)npgsqlScalar(" SELECT exists (SELECT true FROM pg_database WHERE datname= '" + navodnici(baza) + "')", _conString, pooling, null, true);
+            exist = npgsqlScalar(" SELECT exists (SELECT true FROM pg_database WHERE datname= '" + navodnici(baza) + "')", _conString, pooling, null, true) is true;
 
             return exist;
         }
@@ -577,8 +581,8 @@ namespace Uvijek
         public static Boolean postojiTablica(String shema, String tablica, String connString = null)
         {
             Boolean exist = false;
-            exist = (Boolean)npgsqlScalar("SELECT EXISTS ( SELECT 1 FROM   pg_catalog.pg_class c JOIN   pg_catalog.pg_namespace n ON n.oid = c.relnamespace "
-            + " WHERE  n.nspname = '" + navodnici(shema) + "' AND  c.relname = '" + navodnici(tablica) + "' AND    c.relkind = 'r')", connString);
+            exist = npgsqlScalar("SELECT EXISTS ( SELECT 1 FROM   pg_catalog.pg_class c JOIN   pg_catalog.pg_namespace n ON n.oid = c.relnamespace "
+            + " WHERE  n.nspname = '" + navodnici(shema) + "' AND  c.relname = '" + navodnici(tablica) + "' AND    c.relkind = 'r')", connString) is true;
 
 
             return exist;

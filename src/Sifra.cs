@@ -71,13 +71,15 @@ namespace Uvijek
             KOJA = kkk;
             if (vratiSifru(KOJA).Trim() != "")
             {
-                Sifra sifra = new Sifra(nazivi);
-                sifra.ShowDialog();
-                // Any way of closing other than a correct Enter counts as refusal.
-                if (sifra.DialogResult == DialogResult.Yes)
-                    return true;
-                else
-                    return false;
+                using (Sifra sifra = new Sifra(nazivi))
+                {
+                    sifra.ShowDialog();
+                    // Any way of closing other than a correct Enter counts as refusal.
+                    if (sifra.DialogResult == DialogResult.Yes)
+                        return true;
+                    else
+                        return false;
+                }
             }
             else
                 return true;

@@ -57,9 +57,8 @@ namespace Uvijek
 
         public static int ConvertToInt(object vrijednost)
         {
-            // The value must already be a boxed int; a string or a long throws
-            // InvalidCastException on unboxing.
-            if (vrijednost != null && vrijednost.ToString() != "") return (int)vrijednost;
+            // A boxed number of any type or a numeric string is converted.
+            if (vrijednost != null && vrijednost.ToString() != "") return Convert.ToInt32(vrijednost);
             return 0;
         }
         public static bool Prazno(this object vrijednost)
@@ -99,18 +98,18 @@ namespace Uvijek
             }
             // tmp is the anniversary of the earlier date in the later date's year, stepped back
             // one year if it has not been reached yet, so godina counts whole years only.
-            DateTime tmp = new DateTime(dat1c.Year, dat2c.Month, dat2c.Day);
-            // A 29 February start date makes this constructor throw in a non-leap year.
-            if (tmp > dat1c) tmp = new DateTime(dat1c.Year - 1, dat2c.Month, dat2c.Day);
+            DateTime tmp = dat2c.Date.AddYears(dat1c.Year - dat2c.Year);
+            // A 29 February start date falls on 28 February in a non-leap year.
+            if (tmp > dat1c) tmp = dat2c.Date.AddYears(dat1c.Year - 1 - dat2c.Year);
             per.godina = tmp.Year - dat2c.Year;
             per.mjeseci = 0;
-            // The loop counts whole months from tmp that stay below the later date; it always runs
+            // The loop counts whole months from tmp that do not pass the later date; it always runs
             // once, so the decrement after it undoes the overshoot. Example: tmp 10.01, later date
-            // 25.03 gives mjeseci 2 and dana 15.
+            // 25.03 gives mjeseci 2 and dana 15; later date 10.03 gives mjeseci 2 and dana 0.
             do
             {
                 per.mjeseci++;
-            } while (tmp.AddMonths(per.mjeseci) < dat1c);
+            } while (tmp.AddMonths(per.mjeseci) <= dat1c);
             per.mjeseci--;
             tmp = tmp.AddMonths(per.mjeseci);
             per.dana = (dat1c - tmp).Days;
@@ -234,9 +233,8 @@ namespace Uvijek
     {
         public static int PrebrojiLinije(string filepath)
         {
-            // The reader is never disposed, so the file stays open until finalization.
-            StreamReader r = new StreamReader(filepath);
             Int32 n, rowcount = 0;
+            using (StreamReader r = new StreamReader(filepath))
             while ((n = r.Read()) != -1)
             {
                 // Counts line-feed characters, so a last line without a trailing newline is not
@@ -618,8 +616,8 @@ namespace Uvijek
                 }
             }
 
-            // An empty file, or one without any semicolon, leaves rows empty and rows[0] throws.
-            for (int i = 0; i < rows[0].Count; i++)
+            // An empty file, or one without any semicolon, leaves rows empty and gives an empty table.
+            for (int i = 0; rows.Count > 0 && i < rows[0].Count; i++)
             {
                 dt.Columns.Add();
             }
@@ -668,7 +666,7 @@ namespace Uvijek
                 }
             }
 
-            for (int i = 0; i < rows[0].Count; i++)
+            for (int i = 0; rows.Count > 0 && i < rows[0].Count; i++)
             {
                 dt.Columns.Add();
             }
@@ -1010,10 +1008,11 @@ namespace Uvijek
         }
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            // Enter moves to the next control and '&' is swallowed; the base handler is not
-            // called, so KeyPress subscribers never see any key.
+            // Enter moves to the next control and '&' is swallowed; KeyPress subscribers see every
+            // key.
             if (e.KeyChar == '\r' || e.KeyChar == '&')
-            { if (e.KeyChar == '\r') SendKeys.Send("{TAB}"); e.Handled = true; return; }
+            { if (e.KeyChar == '\r') SendKeys.Send("{TAB}"); e.Handled = true; }
+            base.OnKeyPress(e);
         }
 
 

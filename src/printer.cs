@@ -379,9 +379,8 @@ namespace Uvijek
 
                     foreach (DataColumn kolona in zadnjaStavka.Columns)
                         {
-                        // Unlike the data rows, only "__" columns are left out here, so "--"
-                        // columns appear as cells in the totals row.
-                        if (!kolona.ColumnName.StartsWith("__"))
+                        // As in the data rows, "__" and "--" columns are left out here.
+                        if (!kolona.ColumnName.StartsWith("__") & !kolona.ColumnName.StartsWith("--"))
                             {
                             bool desno = _desno.Contains(kolona.ColumnName.ToLower().Trim());
                             zaglavlje.Add(new pisistring(zadnjaStavka.Rows[0][kolona.ColumnName].ToString().Trim(),
@@ -562,7 +561,8 @@ namespace Uvijek
                             // left blank.
                             var rezultat = Baze.npgsqlScalar("SELECT slika FROM adresar.slika WHERE nazivslike='"+naziv.Replace("'", "''")+"'");
                             byte[] data = (byte[])rezultat;
-                            System.Drawing.Image slika = System.Drawing.Image.FromStream(new MemoryStream(data));
+                            using (MemoryStream tok = new MemoryStream(data))
+                            using (System.Drawing.Image slika = System.Drawing.Image.FromStream(tok))
                             // Pixels at 96 DPI are turned into points at 72 DPI. For example, 960
                             // px becomes 720 pt.
                             gfx.DrawImage(slika, 5, 0, slika.Width * 72 / 96, slika.Height * 72 / 96);
@@ -600,7 +600,7 @@ namespace Uvijek
                 double duzina = lijevaMargina;
                 double sirinaStranice = (double)pagePDF.Width - lijevaMargina * 2;
                 // On Mono the first heading gets two leading spaces so it lines up with the rows,
-                // which get the same prefix. This changes the caller's array.
+                // which get the same prefix. They are taken off the caller's array again below.
                 if (AppUtilities.Mono()) zaglavlje[0][0].tekst = "  " + zaglavlje[0][0].tekst;
                 for (int a = 0; a < zaglavlje[0].Length; a++)
                     {
@@ -639,7 +639,7 @@ namespace Uvijek
                     duzina += dodaj + ((zaglavlje[0][a].duzina) * sirinaStranice) / 100;
                     printFont = new XFont(pfont, osize, XFontStyle.Regular, pdfFontOptions);
                     }
-                
+                if (AppUtilities.Mono()) zaglavlje[0][0].tekst = zaglavlje[0][0].tekst.Substring(2);
                 }
             return max;
             }
@@ -810,9 +810,8 @@ namespace Uvijek
                        //ako dolazi iz linuxa, da liči normalan printer, dodajem na početak 2 razmaka u svakom stringu
                         if (AppUtilities.Mono())
                             {
-                            // The two-space prefix is written back into the shared array. If the
-                            // same row is drawn again, for example on another copy or another
-                            // print pass, it gains two more spaces each time.
+                            // The two-space prefix is written into the shared array and taken off
+                            // again once the row is drawn, so another copy starts from the same text.
                             po.stringZaPrintanje1[po.redniBroj][0].tekst = "  "+ po.stringZaPrintanje1[po.redniBroj][0].tekst;
                             }
                         double oyposun = yPos;
@@ -820,6 +819,7 @@ namespace Uvijek
                         // included. format1 adds the line-height difference measured for printing
                         // on Mono.
                         yPos = ispisiRed(gfx, po.pagePDF, printFont, po.pdfFontOptions, po.lijevaMargina, po.stringZaPrintanje1[po.redniBroj], yPos)+format1;
+                        if (AppUtilities.Mono()) po.stringZaPrintanje1[po.redniBroj][0].tekst = tekst;
                         // Wrapped rows advance by several lines. For example, a row 3 line heights
                         // tall adds 3 to visinatrenutno, not 1.
                         visinatrenutno += (decimal)((yPos-oyposun) / printFont.GetHeight());
@@ -854,6 +854,7 @@ namespace Uvijek
                             po.stringZaPrintanje1[po.redniBroj][0].tekst = "  " + po.stringZaPrintanje1[po.redniBroj][0].tekst;
                             }
                         yPos = ispisiRed(gfx, po.pagePDF, printFont, po.pdfFontOptions, po.lijevaMargina, po.stringZaPrintanje1[po.redniBroj], yPos);
+                        if (AppUtilities.Mono()) po.stringZaPrintanje1[po.redniBroj][0].tekst = tekst;
                         visinatrenutno += 1;
                         po.redniBroj++;
                     }
@@ -863,13 +864,13 @@ namespace Uvijek
             else
             {
                 if (tekst != "♀" & po.tekstposlije == null) po.hasMorePages = false;
-                else po.hasMorePages = true;
+                else if (tekst != "♀") po.hasMorePages = true;
              }
             if (tekst != "♀")
             {
                 // A continuation footer is drawn whenever table rows remain or another page is
                 // needed. The same branch then increments brojStranice for the next page.
-                if (((tekst != null) && (po.redniBroj < po.stringZaPrintanje1.GetLength(0) - 1)) || (po.hasMorePages))
+                if (((tekst != null) && (po.redniBroj < po.stringZaPrintanje1.GetLength(0))) || (po.hasMorePages))
                 {
                     printFont = new XFont(po.font, po.velicinaFonta, XFontStyle.Bold, po.pdfFontOptions);
                     yPos += printFont.GetHeight() * 2;

@@ -186,14 +186,18 @@ namespace uvj.Tests
             var tablica = new DataTable();
             tablica.Columns.Add("naziv");
             tablica.Columns.Add("__id");
+            tablica.Columns.Add("__aktivan", typeof(bool));
             using (var forma = new Form())
             {
                 var grid = new dgvEnter { DataSource = tablica };
-                forma.Controls.Add(grid);
+                var obican = new DataGridView { DataSource = tablica };
+                forma.Controls.AddRange(new Control[] { grid, obican });
                 forma.Show();
                 Baze.MakniKolone(grid);
                 Assert.True(grid.Columns["naziv"].Visible);
                 Assert.False(grid.Columns["__id"].Visible);
+                Baze.MakniKolone(obican);
+                Assert.False(obican.Columns["__aktivan"].Visible);
             }
         }
     }

@@ -67,27 +67,25 @@ namespace uvj.Tests
             Assert.True(BAZA.provjeriPostgresqlInstall());
             Assert.False(Program.IsSoftwareInstalled("postgreSQL", Program.ProgramVersion.x86));
             Assert.False(Program.IsSoftwareInstalled("postgreSQL", Program.ProgramVersion.x64));
-            Assert.True(BAZA.InstalirajPostgresql());
-            var dijalog = Application.OpenForms.OfType<PrinterSelection.InstalirajPostgresql>().Single();
-            Pomoc.Kontrola<Button>(dijalog, "btnOdustani").PerformClick();
-            Assert.Equal(DialogResult.Abort, dijalog.DialogResult);
-            Assert.False(dijalog.Visible);
+            Pomoc.UDijalogu<PrinterSelection.InstalirajPostgresql>(f => Pomoc.Kontrola<Button>(f, "btnOdustani").PerformClick());
+            Assert.False(BAZA.InstalirajPostgresql());
 
             // the install button starts the installer chosen and waits for it to end
             string instalacija = System.IO.Path.GetTempPath() + "uvj-instalacija.sh", gotovo = instalacija + ".gotovo";
             System.IO.File.WriteAllText(instalacija, "#!/bin/sh\nsleep 1\ntouch " + gotovo + "\n");
             System.IO.File.Delete(gotovo);
             Process.Start("chmod", "+x " + instalacija).WaitForExit();
-            BAZA.InstalirajPostgresql();
-            dijalog = Application.OpenForms.OfType<PrinterSelection.InstalirajPostgresql>().Single();
-            Pomoc.UDijalogu<Form>(f =>
+            Pomoc.UDijalogu<PrinterSelection.InstalirajPostgresql>(dijalog =>
             {
-                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = instalacija;
-                f.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
-            }, f => f.GetType().Name == "DialogForm");
-            Pomoc.Kontrola<Button>(dijalog, "btnInstaliraj").PerformClick();
+                Pomoc.UDijalogu<Form>(f =>
+                {
+                    f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = instalacija;
+                    f.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                }, f => f.GetType().Name == "DialogForm");
+                Pomoc.Kontrola<Button>(dijalog, "btnInstaliraj").PerformClick();
+            });
+            Assert.True(BAZA.InstalirajPostgresql());
             Assert.True(System.IO.File.Exists(gotovo));
-            Assert.Equal(DialogResult.OK, dijalog.DialogResult);
         }
 
         [Fact]
@@ -167,6 +165,10 @@ namespace uvj.Tests
                 var ampersand = new KeyPressEventArgs('&');
                 tekst.Tipka(ampersand);
                 Assert.True(ampersand.Handled);
+                char primljeno = ' ';
+                tekst.KeyPress += (s, e) => primljeno = e.KeyChar;
+                tekst.Tipka(new KeyPressEventArgs('a'));
+                Assert.Equal('a', primljeno);
             }
         }
 

@@ -64,6 +64,17 @@ namespace uvj.Tests
             for (int i = 1; i <= 150; i++)
                 Assert.Contains("Roba " + i + " ", tekst);
             Assert.Contains("11.325,00", stranice.Last());
+
+            // a page that fills with one row left hands that row on, and the rows and headings given stay as they were
+            var zaglavlje = new[] { new[] { new pisistring("Stupac") } };
+            Func<int, pisistring[][]> stavke = n => Enumerable.Range(1, n).Select(i => new[] { new pisistring("Stavka " + i) }).ToArray();
+            IspisiA4(stavke(200), "Stavke", zaglavlje, datoteka: "uvj-stavke");
+            int naPrvoj = Pokreni("pdftotext", "-l 1 \"" + Pdf("uvj-stavke") + "\" -").Split('\n').Count(l => l.Trim().StartsWith("Stavka "));
+            pisistring[][] redovi = stavke(naPrvoj + 1);
+            IspisiA4(redovi, "Stavke", zaglavlje, datoteka: "uvj-stavke");
+            Assert.Contains("Stavka " + (naPrvoj + 1), Pokreni("pdftotext", "\"" + Pdf("uvj-stavke") + "\" -"));
+            Assert.Equal("Stavka 1", redovi[0][0].tekst);
+            Assert.Equal("Stupac", zaglavlje[0][0].tekst);
             Baze.IMEBAZE = null;
         }
 
@@ -89,6 +100,10 @@ namespace uvj.Tests
             Assert.Contains("Dodatni", stranice[1]);
             Assert.Contains("Potpis", stranice[1]);
             Assert.DoesNotContain("----", tekst);
+
+            // a page break as the last row gives no blank page after it
+            IspisiA4(pisi("♀", pisi("Jedini dokument", new List<pisistring[]>())).ToArray(), "Racuni", new pisistring[0][], datoteka: "uvj-prijelom");
+            Assert.Equal(1, Stranica(Pdf("uvj-prijelom")));
         }
 
         [Fact]

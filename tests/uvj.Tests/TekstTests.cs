@@ -78,6 +78,7 @@ namespace uvj.Tests
             Assert.Equal(2, tablica.Rows.Count);
             Assert.Equal("21000", tablica.Rows[1][1]);
             Assert.Equal(3, Tekst.PrebrojiLinije(datoteka));
+            Assert.Equal(0, Tekst.csvUDataTable(Path.GetTempFileName()).Rows.Count);
         }
 
         [Fact]
@@ -118,6 +119,8 @@ namespace uvj.Tests
             var period = AppUtilities.vratiPeriod(new DateTime(2020, 1, 10), new DateTime(2024, 3, 25));
             Assert.Equal("4 godine, 2 mjeseca, 15 dana", period.tekst);
             Assert.Equal("12 godina, 1 mjesec, 1 dan", AppUtilities.vratiPeriod(new DateTime(2024, 2, 2), new DateTime(2012, 1, 1)).tekst);
+            Assert.Equal("0 godina, 2 mjeseca, 0 dana", AppUtilities.vratiPeriod(new DateTime(2024, 3, 10), new DateTime(2024, 1, 10)).tekst);
+            Assert.Equal("3 godine, 2 mjeseca, 3 dana", AppUtilities.vratiPeriod(new DateTime(2020, 2, 29), new DateTime(2023, 5, 1)).tekst);
             Assert.Equal(0.25m, AppUtilities.dijeli(1, 4));
             Assert.Equal(0m, AppUtilities.dijeli(1, 0.00000000001m));
             Assert.Equal(20m, AppUtilities.preracunataStopa(25));
@@ -126,6 +129,7 @@ namespace uvj.Tests
             Assert.False("a".Prazno());
             Assert.Equal(5, AppUtilities.ConvertToInt(5));
             Assert.Equal(0, AppUtilities.ConvertToInt(null));
+            Assert.Equal(12, AppUtilities.ConvertToInt(12L));
             Assert.True(AppUtilities.Mono());
             Assert.Equal("/home/", AppUtilities.dirhome());
             Assert.Equal("/", AppUtilities.dir());
