@@ -163,7 +163,7 @@ namespace Uvijek
         public static DataTable pretvoriTablicuUString(DataTable tablica, int decKOL,int decPC)
             {
             DataTable tablicaStringova = tablica.Clone();
-            for (int a = 0; a < tablicaStringova.Columns.Count; a++) tablicaStringova.Columns[a].DataType = System.Type.GetType("System.String");
+            for (int a = 0; a < tablicaStringova.Columns.Count; a++) tablicaStringova.Columns[a].DataType = typeof(string);
 
             if (tablica.Rows.Count > 0)
                 {
@@ -175,7 +175,7 @@ namespace Uvijek
 
                         // DBNull is not decimal, DateTime or an integer, so null values fall
                         // through to ToString and become empty strings.
-                        if (red[column.ColumnName].GetType() == typeof(decimal) || red[column.ColumnName].GetType() == typeof(Decimal))
+                        if (red[column.ColumnName].GetType() == typeof(decimal))
                             {
                             if ((column.ColumnName.StartsWith("Ulaz")) ||
                                 (column.ColumnName.StartsWith("Izl")) ||
@@ -281,7 +281,7 @@ namespace Uvijek
                 // totals row lines up under the data.
                 for (int a = 0; a < zadnjaStavka.Columns.Count - 1; a++)
                     {
-                    if (zadnjaStavka.Columns[a].DataType == typeof(DateTime)) zadnjaStavka.Columns[a].DataType = Type.GetType("System.String");
+                    if (zadnjaStavka.Columns[a].DataType == typeof(DateTime)) zadnjaStavka.Columns[a].DataType = typeof(string);
                     zadnjaStavka.Rows[0].SetField(a, new string(' ', tablica.Rows[0][a].ToString().Length));
                     }
                 foreach (DataColumn kolona in zadnjaStavka.Columns)
@@ -444,16 +444,16 @@ namespace Uvijek
 
             for (int b = 0; b < stringZaPrintanje1.Length; b++)
                 { 
-                double format1 = printFont.Size;
+                double osnovnaVelicina = printFont.Size;
                 double xsize;
                 if (stringZaPrintanje1[b].velicinaFonta>0)
                     xsize = stringZaPrintanje1[b].velicinaFonta;
                 else
-                    xsize = format1;
+                    xsize = osnovnaVelicina;
 
                 string oldfont = pfont;
                 if (stringZaPrintanje1[b].font != "") pfont = stringZaPrintanje1[b].font;
-                XRect xrectt = new XRect(duzina, yPos, ((stringZaPrintanje1[b].duzina) * sirinaStranice) / 100, gfx.MeasureString("", printFont).Height);
+                XRect okvir = new XRect(duzina, yPos, ((stringZaPrintanje1[b].duzina) * sirinaStranice) / 100, gfx.MeasureString("", printFont).Height);
                 if (stringZaPrintanje1[b].desno) format.Alignment = XStringAlignment.Far;
                 else format.Alignment = XStringAlignment.Near;
 
@@ -468,34 +468,34 @@ namespace Uvijek
                 if (stringZaPrintanje1[b].uDrugiRed)
                     {
                     
-                    XTextFormatter temp = new XTextFormatter(gfx);
+                    XTextFormatter formatter = new XTextFormatter(gfx);
                     // The line count for a wrapping cell is the text width over the cell width,
                     // rounded up, plus the number of '\n'-separated parts. For example, 250 pt of
                     // text in a 100 pt cell with no newline gives 3 + 1 = 4.
-                    int count = (int)(Math.Ceiling(gfx.MeasureString(stringZaPrintanje1[b].tekst + ".", printFont).Width / xrectt.Width)) + stringZaPrintanje1[b].tekst.Split(new char[] { '\n' }).Length;
-                    xrectt.Height = printFont.GetHeight() * count;
+                    int count = (int)(Math.Ceiling(gfx.MeasureString(stringZaPrintanje1[b].tekst + ".", printFont).Width / okvir.Width)) + stringZaPrintanje1[b].tekst.Split(new char[] { '\n' }).Length;
+                    okvir.Height = printFont.GetHeight() * count;
                     // Only the lines beyond the first two are added as extra height, because
                     // visinu already covers one line and the rounded-up count over-counts by one.
-                    double anww = printFont.GetHeight() * (count - 2);
-                    if (count > 2) anww += 2;
-                    if (anww > max) max = anww;
+                    double dodatnaVisina = printFont.GetHeight() * (count - 2);
+                    if (count > 2) dodatnaVisina += 2;
+                    if (dodatnaVisina > max) max = dodatnaVisina;
                     format.Alignment = XStringAlignment.Near;
-                    if (stringZaPrintanje1[b].pozadina) gfx.DrawRectangle(XBrushes.Linen, xrectt.X, xrectt.Y, xrectt.Width, xrectt.Height);
-                    temp.DrawString(stringZaPrintanje1[b].tekst, printFont, Brushes.Black, xrectt, format);
+                    if (stringZaPrintanje1[b].pozadina) gfx.DrawRectangle(XBrushes.Linen, okvir.X, okvir.Y, okvir.Width, okvir.Height);
+                    formatter.DrawString(stringZaPrintanje1[b].tekst, printFont, Brushes.Black, okvir, format);
 
                     }
                 else
                     {
-                    if (stringZaPrintanje1[b].pozadina) gfx.DrawRectangle(XBrushes.Linen, xrectt.X, xrectt.Y, xrectt.Width, printFont.Height);
+                    if (stringZaPrintanje1[b].pozadina) gfx.DrawRectangle(XBrushes.Linen, okvir.X, okvir.Y, okvir.Width, printFont.Height);
 
                     // Cells that do not wrap are shortened with ".." to fit on a single line.
-                    gfx.DrawString(skratiTekst(gfx, printFont, stringZaPrintanje1[b].tekst, xrectt.Width), printFont, Brushes.Black, xrectt, format);
+                    gfx.DrawString(skratiTekst(gfx, printFont, stringZaPrintanje1[b].tekst, okvir.Width), printFont, Brushes.Black, okvir, format);
                     }
                 if (stringZaPrintanje1[b].podcrtano)
                     {
                     // The underline is drawn below the tallest wrapped cell seen so far in the
                     // row.
-                    gfx.DrawLine(Pens.Black, xrectt.X, xrectt.Y + gfx.MeasureString("Z",printFont).Height + max, xrectt.X + xrectt.Width, xrectt.Y + gfx.MeasureString("Z", printFont).Height + max);
+                    gfx.DrawLine(Pens.Black, okvir.X, okvir.Y + gfx.MeasureString("Z",printFont).Height + max, okvir.X + okvir.Width, okvir.Y + gfx.MeasureString("Z", printFont).Height + max);
                     visina += 2;
                     }
 
@@ -504,7 +504,7 @@ namespace Uvijek
                 pfont = oldfont;
                 // The base font is restored after each cell, so size, bold and font overrides
                 // apply only to their own cell.
-                printFont = new XFont(oldfont, format1, XFontStyle.Regular, pdfFontOptions);
+                printFont = new XFont(oldfont, osnovnaVelicina, XFontStyle.Regular, pdfFontOptions);
                 }
 
 
@@ -519,7 +519,7 @@ namespace Uvijek
             XStringFormat format = new XStringFormat();
 
             XFont testFont = new XFont(pfont, 20, XFontStyle.Bold, pdfFontOptions);
-            XRect xrectt = new XRect(lijevaMargina, gornjaMargina, (double)pagePDF.Width - lijevaMargina * 2, gfx.MeasureString("Z", testFont).Height);
+            XRect okvir = new XRect(lijevaMargina, gornjaMargina, (double)pagePDF.Width - lijevaMargina * 2, gfx.MeasureString("Z", testFont).Height);
 
             if (centrirano) format.Alignment = XStringAlignment.Center;
             else format.Alignment = XStringAlignment.Near;
@@ -528,26 +528,26 @@ namespace Uvijek
                 {
                 if ((Postavke.vratiPostavku("opci", "ispisizaglavlje", Baze.IMESHEME) != "true" ) & (Postavke.vratiPostavku("Opci", "ispisislikuzaglavlja", Baze.IMESHEME) != "true") )
                     {
-                    gfx.DrawString(Postavke.vratiPostavku("Opci", "naziv").Replace('\r', ' ').Replace('\n', ' '), testFont, XBrushes.Black, xrectt, format);
+                    gfx.DrawString(Postavke.vratiPostavku("Opci", "naziv").Replace('\r', ' ').Replace('\n', ' '), testFont, XBrushes.Black, okvir, format);
 
                     printFont = new XFont(pfont, 11, XFontStyle.Regular, pdfFontOptions);
-                    xrectt.Y = (float)(gornjaMargina + 22.5);
-                    gfx.DrawString(Postavke.vratiPostavku("Opci", "brojposte") + " " + Postavke.vratiPostavku("Opci", "opcina") + ", " + Postavke.vratiPostavku("Opci", "ulica") + " " + Postavke.vratiPostavku("Opci", "kucnibroj") + Postavke.vratiPostavku("Opci", "dodatakkucnombroju"), printFont, XBrushes.Black, xrectt, format);
+                    okvir.Y = (float)(gornjaMargina + 22.5);
+                    gfx.DrawString(Postavke.vratiPostavku("Opci", "brojposte") + " " + Postavke.vratiPostavku("Opci", "opcina") + ", " + Postavke.vratiPostavku("Opci", "ulica") + " " + Postavke.vratiPostavku("Opci", "kucnibroj") + Postavke.vratiPostavku("Opci", "dodatakkucnombroju"), printFont, XBrushes.Black, okvir, format);
 
                     string uz = Postavke.vratiPostavku("Opci", "ziroracun");
                     if (uz.Trim() != "") uz = "Žiro račun: " + uz + " • ";
-                    string kontact = Postavke.vratiPostavku("Opci", "kontakt");
-                    if (kontact.Trim() != "")
+                    string kontakt = Postavke.vratiPostavku("Opci", "kontakt");
+                    if (kontakt.Trim() != "")
                         {
-                        xrectt.Y = (float)(gornjaMargina + 37.5);
-                        gfx.DrawString(kontact, printFont, XBrushes.Black, xrectt, format);
-                        xrectt.Y = (float)(gornjaMargina + 52.5);
+                        okvir.Y = (float)(gornjaMargina + 37.5);
+                        gfx.DrawString(kontakt, printFont, XBrushes.Black, okvir, format);
+                        okvir.Y = (float)(gornjaMargina + 52.5);
                         }
                     else
                         {
-                        xrectt.Y = (float)(gornjaMargina + 37.5);
+                        okvir.Y = (float)(gornjaMargina + 37.5);
                         }
-                    gfx.DrawString(uz + "PDV ID / OIB: " + Postavke.vratiPostavku("Opci", "OIB"), printFont, XBrushes.Black, xrectt, format);
+                    gfx.DrawString(uz + "PDV ID / OIB: " + Postavke.vratiPostavku("Opci", "OIB"), printFont, XBrushes.Black, okvir, format);
                     }
                 else
                     {
@@ -576,8 +576,8 @@ namespace Uvijek
                         string tekstzaglavlja = Postavke.vratiPostavku("opci", "tekstzaglavlja", Baze.IMESHEME);
                         printFont = new XFont(pfont, 11, XFontStyle.Regular, pdfFontOptions);
                         format.Alignment = XStringAlignment.Near;
-                        XTextFormatter temp = new XTextFormatter(gfx);
-                        temp.DrawString(tekstzaglavlja, printFont, Brushes.Black, xrectt, format);
+                        XTextFormatter formatter = new XTextFormatter(gfx);
+                        formatter.DrawString(tekstzaglavlja, printFont, Brushes.Black, okvir, format);
 
                         }
                     }
@@ -613,7 +613,7 @@ namespace Uvijek
                         xsize = osize;
 
 
-                    XRect xrectt = new XRect(duzina, yPos, ((zaglavlje[0][a].duzina) * sirinaStranice) / 100, gfx.MeasureString("", printFont).Height);
+                    XRect okvir = new XRect(duzina, yPos, ((zaglavlje[0][a].duzina) * sirinaStranice) / 100, gfx.MeasureString("", printFont).Height);
                     if (zaglavlje[0][a].desno) format.Alignment = XStringAlignment.Far;
                     else format.Alignment = XStringAlignment.Near;
                     if (zaglavlje[0][a].bold) printFont = new XFont(pfont, xsize, XFontStyle.Bold, pdfFontOptions);
@@ -623,17 +623,17 @@ namespace Uvijek
                         // Wrapping headings are always set at 10 pt, whatever size the cell asks
                         // for.
                         printFont = new XFont(pfont, 10, XFontStyle.Regular, pdfFontOptions);
-                        XTextFormatter temp = new XTextFormatter(gfx);
-                        int count = (int)(Math.Ceiling(gfx.MeasureString(zaglavlje[0][a].tekst, printFont).Width / xrectt.Width)) + zaglavlje[0][a].tekst.Split(new char[] { '\n' }).Length;
-                        xrectt.Height = printFont.GetHeight() * count;
+                        XTextFormatter formatter = new XTextFormatter(gfx);
+                        int count = (int)(Math.Ceiling(gfx.MeasureString(zaglavlje[0][a].tekst, printFont).Width / okvir.Width)) + zaglavlje[0][a].tekst.Split(new char[] { '\n' }).Length;
+                        okvir.Height = printFont.GetHeight() * count;
                         // max grows by count minus 1 lines, because the caller already adds one
                         // line after the heading.
                         if ((count * printFont.GetHeight()) > max) max = ((count - 1) * printFont.GetHeight());
                         format.Alignment = XStringAlignment.Near;
-                        temp.DrawString(zaglavlje[0][a].tekst, printFont, Brushes.Black, xrectt, format);
+                        formatter.DrawString(zaglavlje[0][a].tekst, printFont, Brushes.Black, okvir, format);
                         }
                     else
-                        gfx.DrawString(skratiTekst(gfx, printFont, zaglavlje[0][a].tekst, xrectt.Width), printFont, Brushes.Black, xrectt, format);
+                        gfx.DrawString(skratiTekst(gfx, printFont, zaglavlje[0][a].tekst, okvir.Width), printFont, Brushes.Black, okvir, format);
 
 
                     duzina += dodaj + ((zaglavlje[0][a].duzina) * sirinaStranice) / 100;
@@ -671,23 +671,23 @@ namespace Uvijek
 
             XFont printFont = new XFont(po.font, po.velicinaFonta, XFontStyle.Regular, po.pdfFontOptions);
             XStringFormat format = new XStringFormat();
-            XTextFormatter temp = new XTextFormatter(gfx);
+            XTextFormatter formatter = new XTextFormatter(gfx);
             double yPos = 2;
-            double format1 = 0;
+            double razlikaVisine = 0;
 
             // On Mono printer output the difference of the line height on a PDF page and on the
-            // printer graphics, format1, is added to each row so spacing matches the PDF. PDFsharp 6
+            // printer graphics, razlikaVisine, is added to each row so spacing matches the PDF. PDFsharp 6
             // measures a font's height apart from any graphics, so the difference is 0.
             if (AppUtilities.Mono() & !PrintajPDF)
-                format1=printFont.GetHeight()-printFont.GetHeight();
+                razlikaVisine=printFont.GetHeight()-printFont.GetHeight();
 
             // This is the page height expressed in text lines at the base font. For example, 842
             // pt divided by an 11 pt line height gives about 76 lines. The header variants below
             // subtract the lines their headers take.
-            brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight() + format1);
+            brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight() + razlikaVisine);
             if (po.zaglavljeRacun)
             {
-                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+format1) - 12;
+                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+razlikaVisine) - 12;
                 yPos = 115;
                 format.Alignment = XStringAlignment.Center;
                 ispisiZaglavljeDokumenta(gfx, po.pagePDF, po.lijevaMargina, po.gornjaMargina, printFont, po.pdfFontOptions, printFont.GetHeight(), printFont.Size * 8, false, false);
@@ -700,7 +700,7 @@ namespace Uvijek
             else if (po.zaglavljeDokumenta)
                 {
                 // Nine lines are held back for the two-line page header and its spacing.
-                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+format1) - 7-2; //7 redaka prazno za po.zaglavlje = zaglavljeStranice()
+                brojredovastranice = (double)po.pagePDF.Height / (printFont.GetHeight()+razlikaVisine) - 7-2; //7 redaka prazno za po.zaglavlje = zaglavljeStranice()
                 printFont = new XFont(po.font, 11, XFontStyle.Bold, po.pdfFontOptions);
                 format.Alignment = XStringAlignment.Near;
                 // zaglavljeStranice returns two lines split by '\n'. The first is the company
@@ -711,16 +711,16 @@ namespace Uvijek
 
                 yPos = 65;
                 }
-            temp = new XTextFormatter(gfx);
+            formatter = new XTextFormatter(gfx);
 
             double visinaNaslova=gfx.MeasureString(po.naslov, printFont).Height;
             // This estimates how many lines the title needs to size the text box: the measured
             // height over one line's height, plus one per '\n'-separated part, plus one.
             int count = (int)((visinaNaslova / gfx.MeasureString("Z", printFont).Height) + po.naslov.Split(new char[] { '\n' }).Length+1);
-            XRect xrectt = new XRect(po.lijevaMargina, yPos, (double)po.pagePDF.Width - po.lijevaMargina * 2 - po.lijevaMargina, gfx.MeasureString("Z", printFont).Height * count);
+            XRect okvir = new XRect(po.lijevaMargina, yPos, (double)po.pagePDF.Width - po.lijevaMargina * 2 - po.lijevaMargina, gfx.MeasureString("Z", printFont).Height * count);
             format = new XStringFormat();
             format.Alignment = XStringAlignment.Near;
-            temp.DrawString(po.naslov, printFont, XBrushes.Black, xrectt, format);
+            formatter.DrawString(po.naslov, printFont, XBrushes.Black, okvir, format);
             // count is added in points, not lines, so a multi-line title moves yPos down only by
             // one line height plus a few points.
             yPos += printFont.GetHeight()+count-1;
@@ -731,9 +731,9 @@ namespace Uvijek
                 printFont = new XFont(po.font, po.velicinaFonta, XFontStyle.Bold, po.pdfFontOptions);
                 yPos += printFont.GetHeight() * 2;
 
-                xrectt = new XRect(po.lijevaMargina, yPos, (float)((double)po.pagePDF.Width - po.lijevaMargina * 2 - po.lijevaMargina), gfx.MeasureString("", printFont).Height);
+                okvir = new XRect(po.lijevaMargina, yPos, (float)((double)po.pagePDF.Width - po.lijevaMargina * 2 - po.lijevaMargina), gfx.MeasureString("", printFont).Height);
                 format.Alignment = XStringAlignment.Near;
-                gfx.DrawString(po.naslovDodatni, printFont, XBrushes.Black, xrectt, format);
+                gfx.DrawString(po.naslovDodatni, printFont, XBrushes.Black, okvir, format);
                 }
                 
             if (po.zaglavlje.Length != 0)
@@ -784,7 +784,7 @@ namespace Uvijek
                         // Each separator counts as three quarters of a text line in
                         // visinatrenutno, the running line count that decides whether tekstposlije
                         // still fits on this page.
-                        visinatrenutno += (decimal)0.75;
+                        visinatrenutno += 0.75m;
                         break; // do not fall through
                     case "====":
                         if (!AppUtilities.Mono()) yPos += printFont.GetHeight() / 2;
@@ -794,7 +794,7 @@ namespace Uvijek
                             if (!PrintajPDF) yPos += 2.3;
                             }
                         if (Postavke.vratiPostavku("opci", "crteuproredu").ToLower() == "true") gfx.DrawLine(Pens.Black, po.lijevaMargina, yPos-2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos - 2);
-                        visinatrenutno += (decimal)0.75;
+                        visinatrenutno += 0.75m;
                         break; // do not fall through
                     case "....":
                         if (!AppUtilities.Mono()) yPos += printFont.GetHeight() / 2;
@@ -804,7 +804,7 @@ namespace Uvijek
                             if (!PrintajPDF) yPos += 2.3;
                             }
                         if (Postavke.vratiPostavku("opci", "crteuproredu").ToLower() == "true") gfx.DrawLine(Pens.LightGray, po.lijevaMargina, yPos-2, (float)po.pagePDF.Width - po.lijevaMargina + 5, yPos - 2);
-                        visinatrenutno += (decimal)0.75;
+                        visinatrenutno += 0.75m;
                         break; // do not fall through
                     default: 
                        //ako dolazi iz linuxa, da liči normalan printer, dodajem na početak 2 razmaka u svakom stringu
@@ -814,15 +814,15 @@ namespace Uvijek
                             // again once the row is drawn, so another copy starts from the same text.
                             po.stringZaPrintanje1[po.redniBroj][0].tekst = "  "+ po.stringZaPrintanje1[po.redniBroj][0].tekst;
                             }
-                        double oyposun = yPos;
+                        double prethodniYPos = yPos;
                         // ispisiRed returns the y position under the tallest cell, wrapped cells
-                        // included. format1 adds the line-height difference measured for printing
+                        // included. razlikaVisine adds the line-height difference measured for printing
                         // on Mono.
-                        yPos = ispisiRed(gfx, po.pagePDF, printFont, po.pdfFontOptions, po.lijevaMargina, po.stringZaPrintanje1[po.redniBroj], yPos)+format1;
+                        yPos = ispisiRed(gfx, po.pagePDF, printFont, po.pdfFontOptions, po.lijevaMargina, po.stringZaPrintanje1[po.redniBroj], yPos)+razlikaVisine;
                         if (AppUtilities.Mono()) po.stringZaPrintanje1[po.redniBroj][0].tekst = tekst;
                         // Wrapped rows advance by several lines. For example, a row 3 line heights
                         // tall adds 3 to visinatrenutno, not 1.
-                        visinatrenutno += (decimal)((yPos-oyposun) / printFont.GetHeight());
+                        visinatrenutno += (decimal)((yPos-prethodniYPos) / printFont.GetHeight());
                         break; // do not fall through
                 }
                 po.redniBroj++;
