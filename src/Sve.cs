@@ -20,19 +20,17 @@ namespace Uvijek
     {
         public static string XmlUString(object xml)
         {
-            XmlSerializer dd = new XmlSerializer(xml.GetType());
+            XmlSerializer serijalizator = new XmlSerializer(xml.GetType());
 
             using (MemoryStream ms = new MemoryStream())
             {
                 using (XmlWriter xw = XmlWriter.Create(ms))
                 {
-                    dd.Serialize(xw, xml);
+                    serijalizator.Serialize(xw, xml);
                     // The writer is not flushed before the buffer is read, so the text may be
                     // incomplete; the UTF-8 byte order mark, if written, stays at the start of the
                     // string.
-                    string unicodeString = System.Text.Encoding.UTF8.GetString(ms.ToArray());
-
-                    return unicodeString;
+                    return System.Text.Encoding.UTF8.GetString(ms.ToArray());
                 }
             }
         }
@@ -50,7 +48,7 @@ namespace Uvijek
             // Weights alternate 3,1,3,... from the left after padding to 14 digits, so the digit
             // right after a weight-3 position sits at an odd index; the check digit itself is
             // included, and a valid code sums to a multiple of 10.
-            int ccVal = code.Select((c, i) => (c - '0') * (int)((i % 2 == 0) ? 3 : 1)).Sum();
+            int ccVal = code.Select((c, i) => (c - '0') * ((i % 2 == 0) ? 3 : 1)).Sum();
             // biti djeljiv s 10
             return (ccVal % 10) == 0;
         }
@@ -87,21 +85,20 @@ namespace Uvijek
         public static period vratiPeriod(DateTime dat1, DateTime dat2)
         {
             period per = new period();
-            DateTime dat1c = dat1;
-            DateTime dat2c = dat2;
-            // Arguments may come in either order; dat1c is always the later date and dat2c the
-            // earlier.
+            DateTime kasniji = dat1;
+            DateTime raniji = dat2;
+            // Arguments may come in either order.
             if (dat2 > dat1)
             {
-                dat2c = dat1;
-                dat1c = dat2;
+                raniji = dat1;
+                kasniji = dat2;
             }
             // tmp is the anniversary of the earlier date in the later date's year, stepped back
             // one year if it has not been reached yet, so godina counts whole years only.
-            DateTime tmp = dat2c.Date.AddYears(dat1c.Year - dat2c.Year);
+            DateTime tmp = raniji.Date.AddYears(kasniji.Year - raniji.Year);
             // A 29 February start date falls on 28 February in a non-leap year.
-            if (tmp > dat1c) tmp = dat2c.Date.AddYears(dat1c.Year - 1 - dat2c.Year);
-            per.godina = tmp.Year - dat2c.Year;
+            if (tmp > kasniji) tmp = raniji.Date.AddYears(kasniji.Year - 1 - raniji.Year);
+            per.godina = tmp.Year - raniji.Year;
             per.mjeseci = 0;
             // The loop counts whole months from tmp that do not pass the later date; it always runs
             // once, so the decrement after it undoes the overshoot. Example: tmp 10.01, later date
@@ -109,10 +106,10 @@ namespace Uvijek
             do
             {
                 per.mjeseci++;
-            } while (tmp.AddMonths(per.mjeseci) <= dat1c);
+            } while (tmp.AddMonths(per.mjeseci) <= kasniji);
             per.mjeseci--;
             tmp = tmp.AddMonths(per.mjeseci);
-            per.dana = (dat1c - tmp).Days;
+            per.dana = (kasniji - tmp).Days;
 
             per.tekst = per.godina.ToString();
             // Croatian plural: years ending in 2, 3 or 4 take "godine" except 12, 13 and 14, which
@@ -252,9 +249,9 @@ namespace Uvijek
         public static string promijeniSlovaU437(string tekst)
         {
             string output = "";
-            foreach (Char aa in tekst)
+            foreach (Char znak in tekst)
             {
-                switch (aa)
+                switch (znak)
                 {
 
                     case 'Š':
@@ -288,7 +285,7 @@ namespace Uvijek
                         output += "`";
                         break;
                     default:
-                        output += aa.ToString();
+                        output += znak.ToString();
                         break;
                 }
             }
@@ -299,9 +296,9 @@ namespace Uvijek
         public static string promijeniSlovaU852(string tekst)
         {
             string output = "";
-            foreach (Char aa in tekst)
+            foreach (Char znak in tekst)
             {
-                switch (aa)
+                switch (znak)
                 {
 
 
@@ -336,7 +333,7 @@ namespace Uvijek
                         output += "ž";
                         break;
                     default:
-                        output += aa.ToString();
+                        output += znak.ToString();
                         break;
                 }
             }
@@ -465,15 +462,15 @@ namespace Uvijek
             string posljednji = broj.ToString("##############################0.##").PadLeft(duzina, ' ');
             string rezultat = "";
 
-            foreach (Char aa in posljednji)
+            foreach (Char znak in posljednji)
             {
-                switch (aa)
+                switch (znak)
                 {
                     case ',':
                         rezultat += ".";
                         break;
                     default:
-                        rezultat += aa.ToString();
+                        rezultat += znak.ToString();
                         break;
                 }
             }
@@ -494,14 +491,14 @@ namespace Uvijek
         public static decimal vratiBroj(string broj)
         {
             string izlaz = "";
-            foreach (Char aa in broj)
+            foreach (Char znak in broj)
             {
                 // Every dot becomes a comma, so with Croatian culture "1.5" parses as 1.5; a
                 // thousands dot becomes a second comma and is parsed by culture rules.
-                if (aa == '.')
+                if (znak == '.')
                     izlaz = izlaz + ",";
                 else
-                    izlaz = izlaz + aa.ToString();
+                    izlaz = izlaz + znak.ToString();
             }
             if (izlaz.Trim() == "")
             {
@@ -532,9 +529,9 @@ namespace Uvijek
         public static string slova(string tekst)
         {
             string output = "";
-            foreach (Char aa in tekst)
+            foreach (Char znak in tekst)
             {
-                switch (aa)
+                switch (znak)
                 {
 
 
@@ -571,7 +568,7 @@ namespace Uvijek
                         output += "đ";
                         break;
                     default:
-                        output += aa.ToString();
+                        output += znak.ToString();
                         break;
                 }
             }
@@ -581,8 +578,7 @@ namespace Uvijek
         {
             // Builds the date from a dd.MM.yyyy string, so it parses correctly only under a
             // culture that reads that order.
-            DateTime datum = Convert.ToDateTime(DateTime.DaysInMonth(godina, mjesec).ToString() + "." + mjesec.ToString() + "." + godina.ToString());
-            return datum;
+            return Convert.ToDateTime(DateTime.DaysInMonth(godina, mjesec).ToString() + "." + mjesec.ToString() + "." + godina.ToString());
         }
 
         //prima stream
@@ -601,9 +597,9 @@ namespace Uvijek
                     {
                         List<string> values = new List<string>();
                         string polje = "";
-                        foreach (char aa in lineFromFile)
+                        foreach (char znak in lineFromFile)
                         {
-                            if (aa != ';') polje += aa.ToString();
+                            if (znak != ';') polje += znak.ToString();
                             else
                             {
                                 values.Add(polje);
@@ -651,9 +647,9 @@ namespace Uvijek
                     {
                         List<string> values = new List<string>();
                         string polje = "";
-                        foreach (char aa in lineFromFile)
+                        foreach (char znak in lineFromFile)
                         {
-                            if (aa != ';') polje += aa.ToString();
+                            if (znak != ';') polje += znak.ToString();
                             else
                             {
                                 values.Add(polje);
@@ -686,7 +682,7 @@ namespace Uvijek
     }
     #endregion
     //moduli za provjeru kontrolnih brojeva
-    #region kontroln
+    #region kontrolni brojevi
 
     public class kontrolniBroj
     {
@@ -695,7 +691,7 @@ namespace Uvijek
 
             // An empty string or one made only of dots skips the check and counts as valid;
             // anything else must be all digits.
-            if (!string.IsNullOrEmpty(abroj) & abroj.Substring(0, abroj.Length) != new string('.', abroj.Length))
+            if (!string.IsNullOrEmpty(abroj) & abroj != new string('.', abroj.Length))
             {
                 int a = 10;
                 // Every digit but the last goes through the ISO 7064 MOD 11,10 step: add, reduce
@@ -739,9 +735,9 @@ namespace Uvijek
                     BigInteger.TryParse(abroj.Substring(4, 17) + "172700", out bi);
                     bi = bi % 97;
                     bi = 98 - bi;
-                    string nesto;
-                    if (bi < 10) nesto = "0" + bi.ToString(); else nesto = bi.ToString();
-                    if (nesto == abroj.Substring(2, 2)) return true; else return false;
+                    string kontrolni;
+                    if (bi < 10) kontrolni = "0" + bi.ToString(); else kontrolni = bi.ToString();
+                    if (kontrolni == abroj.Substring(2, 2)) return true; else return false;
                 }
             }
             return true;
@@ -757,15 +753,15 @@ namespace Uvijek
                 int a = Convert.ToInt16(abroj.Substring(0, 1)) * 4 + Convert.ToInt16(abroj.Substring(1, 1)) * 3 + Convert.ToInt16(abroj.Substring(2, 1)) * 2;
                 a = 11 - (a % 11);
 
-                string tst = "";
+                string kontrolna = "";
                 // Remainder 1 would give check 10, which is never accepted; it is checked through
-                // tst staying empty.
+                // kontrolna staying empty.
                 if (a == 0) return false;
                 else
                 {
-                    if (a == 1) tst = "0";
-                    if (a > 1 & a < 11) tst = a.ToString();
-                    if (tst == abroj.Substring(3, 1)) return true; else return false;
+                    if (a == 1) kontrolna = "0";
+                    if (a > 1 & a < 11) kontrolna = a.ToString();
+                    if (kontrolna == abroj.Substring(3, 1)) return true; else return false;
                 }
             }
             else return true;
@@ -857,8 +853,7 @@ namespace Uvijek
             for (int j = abroj.Length - 2; j >= 0; j--)
             {
                 int b = Convert.ToInt32(abroj.Substring(j, 1)) * i;
-                string s1 = b.ToString();
-                foreach (char c in s1)
+                foreach (char c in b.ToString())
                 {
                     // Digit sums of each product, as in the Luhn scheme, with weight 2 on the
                     // digit next to the check digit.
@@ -931,16 +926,16 @@ namespace Uvijek
             // A single hour digit, with or without minutes, gets a leading zero so the checks
             // below see two-digit hours.
             if (Regex.IsMatch(Text, @"^\d{1}.\d{2}$") || Text.Length < 2) Text = "0" + Text;
-            var printOk = true;
+            var ispravno = true;
             // Accepts hours 0 to 23 alone or hh?mm with minutes below 60; otherwise focus goes
             // back and base.OnLeave is not raised.
             if (Text.Length <= 2 & Tekst.stringUDecimal(Text) < 24) { }
             else if (Text.Length > 2 & Regex.IsMatch(Text, @"^\d{2}.\d{2}$"))
                 if (Tekst.stringUDecimal(Text.Substring(0, 2)) < 24 & Tekst.stringUDecimal(Text.Substring(3, 2)) < 60) { }
 
-                else printOk = false;
-            else printOk = false;
-            if (printOk) base.OnLeave(e);
+                else ispravno = false;
+            else ispravno = false;
+            if (ispravno) base.OnLeave(e);
             else
             {
                 Focus();
