@@ -134,7 +134,7 @@ namespace Uvijek
             upit = upit.Trim().Substring(0, upit.Length - 2);
 
             upit += " ) WITH ( OIDS=FALSE);" +
-           "         ALTER TABLE " + schema + "." + nazivTablice + " OWNER TO " + Postavke.vratiPostavku("ConnectionString", "userid") + ";"; ;
+           "         ALTER TABLE " + schema + "." + nazivTablice + " OWNER TO " + Postavke.vratiPostavku("ConnectionString", "userid") + ";";
 
             npgsql(upit, Postavke.UcitajConnectionString(baza));
 
@@ -263,7 +263,7 @@ namespace Uvijek
 
 
             cmd += "  FROM  ( (SELECT * FROM " + dblinkString(baza, shema, uvijet, select, server) + " ) aa";
-            cmd += " LEFT OUTER JOIN  (SELECT prijenosid as prijenosglavni,* FROM " + shema + "." + nazivTablice; ;
+            cmd += " LEFT OUTER JOIN  (SELECT prijenosid as prijenosglavni,* FROM " + shema + "." + nazivTablice;
             if (!shema.StartsWith("adresar") & !shema.StartsWith("roba"))
                 cmd += " WHERE prijenosbaza = '" + navodnici(baza) + "'";
             cmd += ") bb ON bb.prijenosglavni=aa." + idime + " )";
@@ -432,7 +432,7 @@ namespace Uvijek
             {
                 try
                 {
-                    NpgsqlDataAdapter da = new NpgsqlDataAdapter(@naredba, conn);
+                    NpgsqlDataAdapter da = new NpgsqlDataAdapter(naredba, conn);
                     DataSet ds = new DataSet();
                     da.Fill(ds);
                     conn.Close();
@@ -555,13 +555,9 @@ namespace Uvijek
         public static Boolean postojiShema(String shema, string baza, bool pooling = true)
         {
             string _conString = Postavke.UcitajConnectionString(baza);
-            Boolean exist = false;
-
             // A failed query is reported by npgsqlScalar and gives "", which counts as false here
             // and in postojiBaza and postojiTablica.
-            exist = npgsqlScalar(" SELECT exists (SELECT true FROM information_schema.schemata WHERE schema_name= '" + navodnici(shema) + "')", _conString, pooling,null,true) is true;
-
-            return exist;
+            return npgsqlScalar(" SELECT exists (SELECT true FROM information_schema.schemata WHERE schema_name= '" + navodnici(shema) + "')", _conString, pooling,null,true) is true;
         }
 
 
@@ -569,24 +565,15 @@ namespace Uvijek
         public static Boolean postojiBaza(String baza, bool pooling = true)
         {
             string _conString = Postavke.UcitajConnectionString(IMEBAZE);
-            Boolean exist = false;
-
-            exist = npgsqlScalar(" SELECT exists (SELECT true FROM pg_database WHERE datname= '" + navodnici(baza) + "')", _conString, pooling, null, true) is true;
-
-            return exist;
+            return npgsqlScalar(" SELECT exists (SELECT true FROM pg_database WHERE datname= '" + navodnici(baza) + "')", _conString, pooling, null, true) is true;
         }
 
 
         // provjeri da li postoji tablica
         public static Boolean postojiTablica(String shema, String tablica, String connString = null)
         {
-            Boolean exist = false;
-            exist = npgsqlScalar("SELECT EXISTS ( SELECT 1 FROM   pg_catalog.pg_class c JOIN   pg_catalog.pg_namespace n ON n.oid = c.relnamespace "
+            return npgsqlScalar("SELECT EXISTS ( SELECT 1 FROM   pg_catalog.pg_class c JOIN   pg_catalog.pg_namespace n ON n.oid = c.relnamespace "
             + " WHERE  n.nspname = '" + navodnici(shema) + "' AND  c.relname = '" + navodnici(tablica) + "' AND    c.relkind = 'r')", connString) is true;
-
-
-            return exist;
-
         }
 
         //dodaj index ako već nema

@@ -8,17 +8,17 @@ namespace Uvijek
 		/// </summary>
 		public static string Provjeri(string errmsg)
 		{
-			string kk = "";
+			string poruka = "";
 			switch (errmsg)
 			{
 				case "No connection could be made because the target machine actively refused it":
-					kk = "Baza nije dostupna!";
+					poruka = "Baza nije dostupna!";
 					break;
 				case "the database system is starting up":
-					kk = "Baza se pokreće! \nOvisno o računalu i bazi, pokretanje može potrajati i nekoliko minuta. \nZatvorite program, pa pokušajte ponovno nakon nekoliko trenutaka.";
+					poruka = "Baza se pokreće! \nOvisno o računalu i bazi, pokretanje može potrajati i nekoliko minuta. \nZatvorite program, pa pokušajte ponovno nakon nekoliko trenutaka.";
 					break;
 			}
-			return kk;
+			return poruka;
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Uvijek
 
             }
             if (prikaziPoruku)
-                MessageBox.Show(poruka.ToString());
+                MessageBox.Show(poruka);
         }
 
         public static void ShowMessage(String poruka)

@@ -47,28 +47,28 @@ namespace Uvijek
                 if (!File.Exists(Postavke.imeOpcePostavke().Replace("postavke", "postavkeORG"))) File.Copy(Postavke.imeOpcePostavke(), Postavke.imeOpcePostavke().Replace("postavke", "postavkeORG"));
                 XElement document = XElement.Load(Postavke.imeOpcePostavke());
 
-                tbSQLIme.Text = document.Element("ConnectionString").Element("server").Value.ToString();
-                tbPort.Text = document.Element("ConnectionString").Element("port").Value.ToString();
-                tbKorisnickoIme.Text = document.Element("ConnectionString").Element("userid").Value.ToString();
-                tbSifra.Text = document.Element("ConnectionString").Element("password").Value.ToString();
+                tbSQLIme.Text = document.Element("ConnectionString").Element("server").Value;
+                tbPort.Text = document.Element("ConnectionString").Element("port").Value;
+                tbKorisnickoIme.Text = document.Element("ConnectionString").Element("userid").Value;
+                tbSifra.Text = document.Element("ConnectionString").Element("password").Value;
 
                 checkBoxUserName.Checked = Postavke.vratiPostavkuUserName();
 
                 // Each optional element falls back to "" when absent, so files written before
                 // these elements existed still load. An empty value later means "keep the textbox
                 // default".
-                bazaPlace = !document.Elements("ConnectionString").Elements("bazaplace").Any() ? "" : document.Element("ConnectionString").Element("bazaplace").Value.ToString();
-                bazaTrgovina = !document.Elements("ConnectionString").Elements("bazatrgovina").Any() ? "" : document.Element("ConnectionString").Element("bazatrgovina").Value.ToString();
-                bazaVirmani = !document.Elements("ConnectionString").Elements("bazavirmani").Any() ? "" : document.Element("ConnectionString").Element("bazavirmani").Value.ToString();
-                shemaPlace = !document.Elements("ConnectionString").Elements("shemaplace").Any() ? "" : document.Element("ConnectionString").Element("shemaplace").Value.ToString();
-                shemaTrgovina = !document.Elements("ConnectionString").Elements("shematrgovina").Any() ? "" : document.Element("ConnectionString").Element("shematrgovina").Value.ToString();
-                shemaVirmani = !document.Elements("ConnectionString").Elements("shemavirmani").Any() ? "" : document.Element("ConnectionString").Element("shemavirmani").Value.ToString();
+                bazaPlace = !document.Elements("ConnectionString").Elements("bazaplace").Any() ? "" : document.Element("ConnectionString").Element("bazaplace").Value;
+                bazaTrgovina = !document.Elements("ConnectionString").Elements("bazatrgovina").Any() ? "" : document.Element("ConnectionString").Element("bazatrgovina").Value;
+                bazaVirmani = !document.Elements("ConnectionString").Elements("bazavirmani").Any() ? "" : document.Element("ConnectionString").Element("bazavirmani").Value;
+                shemaPlace = !document.Elements("ConnectionString").Elements("shemaplace").Any() ? "" : document.Element("ConnectionString").Element("shemaplace").Value;
+                shemaTrgovina = !document.Elements("ConnectionString").Elements("shematrgovina").Any() ? "" : document.Element("ConnectionString").Element("shematrgovina").Value;
+                shemaVirmani = !document.Elements("ConnectionString").Elements("shemavirmani").Any() ? "" : document.Element("ConnectionString").Element("shemavirmani").Value;
 
                 // A missing postgresql element means checked. A present but non-boolean value
                 // makes Convert.ToBoolean throw out of the constructor.
                 checkBoxPostgresql.Checked = !document.Elements("ConnectionString").Elements("postgresql").Any() ? true : Convert.ToBoolean(document.Element("ConnectionString").Element("postgresql").Value);
-                tbMapaBaza.Text = !document.Elements("ConnectionString").Elements("mapabaza").Any() ? "" : document.Element("ConnectionString").Element("mapabaza").Value.ToString();
-                tbMapaBin.Text = !document.Elements("ConnectionString").Elements("mapabin").Any() ? "" : document.Element("ConnectionString").Element("mapabin").Value.ToString();
+                tbMapaBaza.Text = !document.Elements("ConnectionString").Elements("mapabaza").Any() ? "" : document.Element("ConnectionString").Element("mapabaza").Value;
+                tbMapaBin.Text = !document.Elements("ConnectionString").Elements("mapabin").Any() ? "" : document.Element("ConnectionString").Element("mapabin").Value;
 
                 // The running exe's file name, lowercased, picks which stored database and schema
                 // fill the shared textboxes. An empty stored value leaves the textbox as it was,

@@ -62,13 +62,13 @@ namespace Uvijek
         }
 
         /// <summary>
-        /// Returns true without showing the dialog when the stored password for section kkk is
+        /// Returns true without showing the dialog when the stored password for section koja is
         /// blank. A missing file yields non-blank text, so the dialog is shown.
         /// </summary>
-        public static bool provjeri(int kkk, string[] nazivi)
+        public static bool provjeri(int koja, string[] nazivi)
         {
             nazivDatoteke = "stanje" + nazivi[nazivi.Length - 1] + ".xml";
-            KOJA = kkk;
+            KOJA = koja;
             if (vratiSifru(KOJA).Trim() != "")
             {
                 using (Sifra sifra = new Sifra(nazivi))
@@ -125,9 +125,8 @@ namespace Uvijek
             if (File.Exists(AppUtilities.dirhome() + "eureka" + AppUtilities.dir() + nazivDatoteke))
             {
                 XElement stanje = XElement.Load(AppUtilities.dirhome() + "eureka" + AppUtilities.dir() + nazivDatoteke);
-                XNode postavke = stanje.FirstNode;
                 // A file with no sN element for this section throws here.
-                return Postavke.desifriraj(stanje.Element("s" + koja.ToString()).Attribute("s").Value.ToString());
+                return Postavke.desifriraj(stanje.Element("s" + koja.ToString()).Attribute("s").Value);
             }
             return "nema šifre";
         }

@@ -22,10 +22,10 @@ namespace Uvijek
 
             foreach (var val in Enum.GetValues(podaci.GetType()))
             {
-                string ee = EnumExtensions.ToName(val as Enum);
+                string naziv = EnumExtensions.ToName(val as Enum);
                 // Falls back to the member name when ToName gives empty text.
-                if (ee == "") ee = val.ToString();
-                tblUnosMalo.Rows.Add(ee , (int)val);
+                if (naziv == "") naziv = val.ToString();
+                tblUnosMalo.Rows.Add(naziv , (int)val);
             }
             cb.DataSource = tblUnosMalo;
             return cb;
@@ -39,24 +39,24 @@ namespace Uvijek
             var tblUnosMalo = comboTablica();
 
             XElement valute = XElement.Parse(PrinterSelection.Resource1.CurrencyCodes);
-            foreach(XElement vali in valute.Element("CcyTbl").Elements("CcyNtry")) 
+            foreach(XElement valuta in valute.Element("CcyTbl").Elements("CcyNtry")) 
             {
                 // Entries without a Ccy element are skipped.
-                if(vali.Elements("Ccy").Any())
+                if(valuta.Elements("Ccy").Any())
                 {
                     // Codes starting with X are left out.
-                    if(vali.Element("Ccy").Value.ToString().StartsWith("X")) 
+                    if(valuta.Element("Ccy").Value.StartsWith("X")) 
                     {
                         continue;
                     }
                     // EUR is listed under many countries, and only the EUROPEAN UNION entry is
                     // kept so it appears once. Other codes still appear once per country.
-                    if (vali.Element("Ccy").Value.ToString() == "EUR" & !vali.Element("CtryNm").Value.ToString().StartsWith("EUROPEAN UNION"))
+                    if (valuta.Element("Ccy").Value == "EUR" & !valuta.Element("CtryNm").Value.StartsWith("EUROPEAN UNION"))
                     {
                         continue;
                     }
                     // Shown as "EUR - EUROPEAN UNION", with "EUR" as the value.
-                    tblUnosMalo.Rows.Add(vali.Element("Ccy").Value.ToString() + " - " + vali.Element("CtryNm").Value.ToString(), vali.Element("Ccy").Value.ToString());
+                    tblUnosMalo.Rows.Add(valuta.Element("Ccy").Value + " - " + valuta.Element("CtryNm").Value, valuta.Element("Ccy").Value);
                 }
             }          
             cb.DataSource = tblUnosMalo;
@@ -75,10 +75,10 @@ namespace Uvijek
 
             tt.Columns[0].ColumnName = "oznaka";
             tt.Columns[1].ColumnName = "naziv";
-            foreach (var item in tt.Rows)
+            foreach (DataRow item in tt.Rows)
             {
       
-                ((DataRow)item).SetField<string>(1 , (oznakaIOpis?((DataRow)item)["oznaka"]:"") + " " + ((DataRow)item)["naziv"]);
+                item.SetField<string>(1 , (oznakaIOpis?item["oznaka"]:"") + " " + item["naziv"]);
 
             }
             cb.DataSource = tt;
@@ -87,13 +87,13 @@ namespace Uvijek
 
         public static System.Data.DataTable comboTablica()
         {
-            System.Data.DataTable kk = new System.Data.DataTable();
+            System.Data.DataTable tablica = new System.Data.DataTable();
 
             // Column order matters, because Rows.Add fills naziv first and then oznaka.
-            kk.Columns.Add("naziv", typeof(String));
-            kk.Columns.Add("oznaka", typeof(String));
+            tablica.Columns.Add("naziv", typeof(String));
+            tablica.Columns.Add("oznaka", typeof(String));
 
-            return kk;
+            return tablica;
         }
 
     }

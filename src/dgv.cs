@@ -10,14 +10,14 @@ namespace Uvijek
         /// Sets width, alignment and number format of one column; a name that is not in the grid
         /// leaves it unchanged, so callers can pass names for any layout.
         /// </summary>
-        public static dgvEnter postaviKolone(dgvEnter dgvxx, string kolona, int sirina, string smjer, string format)
+        public static dgvEnter postaviKolone(dgvEnter dgv, string kolona, int sirina, string smjer, string format)
         {
 
             // Guard keeps the column indexer from throwing on an unknown name.
-            if (dgvxx.Columns.Contains(kolona) == true)
+            if (dgv.Columns.Contains(kolona) == true)
             {
 
-                dgvxx.Columns[kolona].Width = sirina;
+                dgv.Columns[kolona].Width = sirina;
 
                 DataGridViewContentAlignment align = DataGridViewContentAlignment.MiddleLeft;
                 // Only "D" (right) and "C" (center) are recognised; anything else, null included,
@@ -32,46 +32,46 @@ namespace Uvijek
                         break;
                 }
 
-                dgvxx.Columns[kolona].HeaderCell.Style.Alignment = align;
-                dgvxx.Columns[kolona].DefaultCellStyle.Alignment = align;
+                dgv.Columns[kolona].HeaderCell.Style.Alignment = align;
+                dgv.Columns[kolona].DefaultCellStyle.Alignment = align;
 
-                dgvxx.Columns[kolona].DefaultCellStyle.Format = format;
+                dgv.Columns[kolona].DefaultCellStyle.Format = format;
             }
-            return dgvxx;
+            return dgv;
         }
 
         /// <summary>
         /// Turns off header click sorting on every column present now; columns added later keep
         /// their own sort mode.
         /// </summary>
-        public static dgvEnter makniSort(dgvEnter dgvxx)
+        public static dgvEnter makniSort(dgvEnter dgv)
         {
 
-            for (int i = 0; i < dgvxx.Columns.Count; i++)
+            for (int i = 0; i < dgv.Columns.Count; i++)
             {
 
-                dgvxx.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
+                dgv.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
 
             }
 
-            return dgvxx;
+            return dgv;
         }
 
         /// <summary>
         /// Unlike postaviKolone, an unknown name here throws from the indexer.
         /// </summary>
-        public static dgvEnter desno(dgvEnter dgvxx, string[] desno)
+        public static dgvEnter desno(dgvEnter dgv, string[] desno)
         {
 
             foreach (string d in desno)
             {
                 
-                dgvxx.Columns[d].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-                dgvxx.Columns[d].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+                dgv.Columns[d].HeaderCell.Style.Alignment = DataGridViewContentAlignment.MiddleRight;
+                dgv.Columns[d].DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
 
             }
 
-            return dgvxx;
+            return dgv;
         }
     }
 

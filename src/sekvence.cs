@@ -25,10 +25,10 @@ namespace Uvijek
                     XElement xE = XElement.Load(AppUtilities.dirhome() + "eureka" + AppUtilities.dir() + "sekvence.xml");
                     
                     // posebni karakter
-                    string posebniKarakter = xE.Element(el1).Attribute( el2 + "karakter" ).Value.ToString();
+                    string posebniKarakter = xE.Element(el1).Attribute( el2 + "karakter" ).Value;
 
                     // vrijednost elementa gdje je atribut zadan
-                    string sekvenca = xE.Element(el1).Attribute(el2).Value.ToString();
+                    string sekvenca = xE.Element(el1).Attribute(el2).Value;
 
                     // Unknown prefix names add no prefix.
                     switch ( posebniKarakter )
