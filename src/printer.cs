@@ -512,7 +512,7 @@ namespace Uvijek
             }
 
 
-        public static void ispisiZaglavljeDokumenta(XGraphics gfx, PdfPage pagePDF, double lijevaMargina,double gornjaMargina, XFont printFont, XPdfFontOptions pdfFontOptions, double redd, double bb, bool centrirano = true,bool memorandum=false)
+        public static void ispisiZaglavljeDokumenta(XGraphics gfx, PdfPage pagePDF, double lijevaMargina,double gornjaMargina, XFont printFont, XPdfFontOptions pdfFontOptions, double visinaReda, double bb, bool centrirano = true,bool memorandum=false)
             {
             string pfont = printFont.Name;
             
