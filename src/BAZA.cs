@@ -211,10 +211,10 @@ namespace Uvijek
                 // The dialog opens only when neither the 32-bit nor the 64-bit install is found.
                 if (!global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x86) && !global::Program.IsSoftwareInstalled("postgreSQL", global::Program.ProgramVersion.x64))
                 {
-                    PrinterSelection.InstalirajPostgresql pp = new PrinterSelection.InstalirajPostgresql();
-                    pp.ShowDialog();
+                    PrinterSelection.InstalirajPostgresql dijalog = new PrinterSelection.InstalirajPostgresql();
+                    dijalog.ShowDialog();
                     // Any result other than Abort, including a plain close, counts as success.
-                    if (pp.DialogResult == DialogResult.Abort) return false;
+                    if (dijalog.DialogResult == DialogResult.Abort) return false;
 
                 }
             }
@@ -223,10 +223,10 @@ namespace Uvijek
         public static bool InstalirajPostgresql()
         {
             // ShowDialog waits for the form to close, so DialogResult is the user's choice.
-            using (PrinterSelection.InstalirajPostgresql pp = new PrinterSelection.InstalirajPostgresql())
+            using (PrinterSelection.InstalirajPostgresql dijalog = new PrinterSelection.InstalirajPostgresql())
             {
-                pp.ShowDialog();
-                if (pp.DialogResult == DialogResult.Abort) return false;
+                dijalog.ShowDialog();
+                if (dijalog.DialogResult == DialogResult.Abort) return false;
             }
             return true;
         }
