@@ -675,11 +675,9 @@ namespace Uvijek
             double yPos = 2;
             double razlikaVisine = 0;
 
-            // On Mono printer output the difference of the line height on a PDF page and on the
-            // printer graphics, razlikaVisine, is added to each row so spacing matches the PDF. PDFsharp 6
-            // measures a font's height apart from any graphics, so the difference is 0.
-            if (AppUtilities.Mono() & !PrintajPDF)
-                razlikaVisine=printFont.GetHeight()-printFont.GetHeight();
+            // razlikaVisine is the difference of the line height on a PDF page and on the printer
+            // graphics, added to each row so spacing matches the PDF. PDFsharp 6 measures a font's
+            // height apart from any graphics, so the difference is 0 on every path.
 
             // This is the page height expressed in text lines at the base font. For example, 842
             // pt divided by an 11 pt line height gives about 76 lines. The header variants below
